@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using StormQ2_Dev2.Utilities;
 using Syncfusion.Data;
-using Syncfusion.Data.Extensions;
 using Syncfusion.UI.Xaml.Grid;
 using System;
 using System.Collections.Specialized;

@@ -7,7 +7,6 @@ using OxyPlot.Axes;
 using OxyPlot.Wpf;
 using StormQ2_Dev2.Utilities;
 using System.Windows.Controls;
-using Syncfusion.Windows.Shared;
 using SQ_Graphics;
 using StormQ2.General;
 using StormQ2.Tools;

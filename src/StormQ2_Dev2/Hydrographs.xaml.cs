@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using OxyPlot;
-using Syncfusion.Data.Extensions;
 using System;
 using System.Data;
 using System.Windows;

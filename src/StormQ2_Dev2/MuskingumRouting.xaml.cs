@@ -1,4 +1,3 @@
-using Syncfusion.Data.Extensions;
 using Syncfusion.Licensing;
 using Syncfusion.UI.Xaml.Grid;
 using OxyPlot;

@@ -11,8 +11,6 @@ using System.Windows.Threading;
 using System.Xml.Serialization;
 using StormQ2_Dev2.Mainframe;
 using StormQ2_Dev2.Utilities;
-using Syncfusion.Windows.Controls;
-using Syncfusion.Windows.Tools.Controls;
 using System.Data;
 
 namespace StormQ2_Dev2

@@ -4,7 +4,6 @@ using System.Security.Permissions;
 using System.Windows.Controls; //for using Textbox - StormQC
 using System.Windows;
 
-using Syncfusion.Data.Extensions;
 using Syncfusion.UI.Xaml.Grid;
 
 using StormQC.Models;

@@ -1,6 +1,6 @@
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes.Charts;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes.Charts;
 using Microsoft.Win32;
 using System;
 using System.Data;
@@ -11,9 +11,9 @@ using Syncfusion.UI.Xaml.Grid;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using System.Drawing.Drawing2D;
-using MigraDoc.Rendering;
+using MigraDocCore.Rendering;
 using LogicNP.CryptoLicensing;
 using StormQ2_Dev2.Utilities;
 

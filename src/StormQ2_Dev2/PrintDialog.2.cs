@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
 using System.Windows.Controls;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.Rendering;
-using Syncfusion.UI.Xaml.Grid.Converter;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.Rendering;
 
 namespace StormQ2_Dev2
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 
 namespace StormQ2_Dev2
 {

@@ -1,4 +1,4 @@
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,8 +6,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Data;
 using StormQ2_Dev2;
-using MigraDoc.Rendering;
-using PdfSharp.Pdf;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Pdf;
 
 namespace StormQ2_Dev2
 {
@@ -22,7 +22,7 @@ namespace StormQ2_Dev2
         /// must already exist. Page breaks are placed by hand from a running height estimate and
         /// are not measured by the renderer.
         /// </summary>
-        void DefineOutletStructureForm(MigraDoc.DocumentObjectModel.Document document)
+        void DefineOutletStructureForm(MigraDocCore.DocumentObjectModel.Document document)
         {
             //Start Parameters
             int NumberStructures = SQ2.UserProject.ListofOutletStructures.Count();
@@ -78,7 +78,7 @@ namespace StormQ2_Dev2
                                 int Count1 = 0;
                                 while (Count1 < strArr1.Length)
                                 {
-                                    MigraDoc.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "IndentedText");
+                                    MigraDocCore.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "IndentedText");
                                     paragraph.AddTab();
                                     paragraph.AddText(strArr1[Count1]);
                                     paragraph.AddTab();
@@ -156,7 +156,7 @@ namespace StormQ2_Dev2
                                     // never ends up alone at the foot of a page.
                                     document.LastSection.AddParagraph(SQ2.UserProject.ListofOutletStructures[s].Stages[Count2].StageName, "Heading3");
                                     CurrentLine = CurrentLine + 0.22;
-                                    MigraDoc.DocumentObjectModel.Paragraph TypeParagraph = document.LastSection.AddParagraph("", "IndentedText");
+                                    MigraDocCore.DocumentObjectModel.Paragraph TypeParagraph = document.LastSection.AddParagraph("", "IndentedText");
                                     TypeParagraph.AddTab();
                                     TypeParagraph.AddText("Type");
                                     TypeParagraph.AddTab();
@@ -167,7 +167,7 @@ namespace StormQ2_Dev2
 
                                     for (int i = 0; i < strArr1.Length; i++)
                                     {
-                                        MigraDoc.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "IndentedText");
+                                        MigraDocCore.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "IndentedText");
                                         paragraph.AddTab();
                                         paragraph.AddText(strArr1[i]);
                                         paragraph.AddTab();
@@ -210,7 +210,7 @@ namespace StormQ2_Dev2
                                     CurrentLine = CurrentLine + 0.22;
                                     for (int i = 0; i < strArr1.Length; i++)
                                     {
-                                        MigraDoc.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "IndentedText");
+                                        MigraDocCore.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "IndentedText");
                                         paragraph.AddTab();
                                         paragraph.AddText(strArr1[i]);
                                         paragraph.AddTab();
@@ -264,7 +264,7 @@ namespace StormQ2_Dev2
                                     }
                                     for (int i = 0; i < strArr1.Length; i++)
                                     {
-                                        MigraDoc.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "IndentedText");
+                                        MigraDocCore.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "IndentedText");
                                         paragraph.AddTab();
                                         paragraph.AddText(strArr1[i]);
                                         paragraph.AddTab();
@@ -398,7 +398,7 @@ namespace StormQ2_Dev2
                                     {
                                         // Routing rows use the OutletStructureIndent style rather
                                         // than IndentedText.
-                                        MigraDoc.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "OutletStructureIndent");
+                                        MigraDocCore.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "OutletStructureIndent");
                                         paragraph.AddTab();
                                         paragraph.AddText(strArr1[i]);
                                         paragraph.AddTab();
@@ -420,7 +420,7 @@ namespace StormQ2_Dev2
                                     };
                                     for (int i = 0; i < strArr1.Length; i++)
                                     {
-                                        MigraDoc.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "OutletStructureIndent");
+                                        MigraDocCore.DocumentObjectModel.Paragraph paragraph = document.LastSection.AddParagraph("", "OutletStructureIndent");
                                         paragraph.AddTab();
                                         paragraph.AddText(strArr1[i]);
                                         paragraph.AddTab();

@@ -5,14 +5,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Data;
 
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.IO;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.IO;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 
-using PdfSharp.Pdf;
-using PdfSharp.Pdf.IO;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Pdf.IO;
 
 namespace StormQ2_Dev2
 {
@@ -596,7 +596,7 @@ namespace StormQ2_Dev2
                 row.Height = Unit.FromInch(height[0]);
                 // Header text sits at the bottom of the taller header row so that two-line
                 // captions line up above the data.
-                row.VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Bottom;
+                row.VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Bottom;
                 // Keep the header row with every data row only when the whole table fits in the
                 // reserved height, so it moves to the next page rather than splitting. With a 7.5
                 // inch limit, 40 rows need 0.5 + 40 × 0.17 = 7.3 and stay together. 42 rows need
@@ -615,7 +615,7 @@ namespace StormQ2_Dev2
                 {
                     row = table.AddRow();
                     row.Height = Unit.FromInch(height[1]);
-                    row.VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Center;
+                    row.VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Center;
                     for (int j = 0; j < columnCount; j++)
                     {
                         // Each cell is formatted with its own column's precision entry, so
@@ -625,7 +625,7 @@ namespace StormQ2_Dev2
                 }
 
                 //add outside border to the table
-                table.SetEdge(0, 0, columnCount, rowCount + 1, MigraDoc.DocumentObjectModel.Tables.Edge.Box, MigraDoc.DocumentObjectModel.BorderStyle.Single, Unit.FromPoint(1.5), MigraDoc.DocumentObjectModel.Colors.Black);
+                table.SetEdge(0, 0, columnCount, rowCount + 1, MigraDocCore.DocumentObjectModel.Tables.Edge.Box, MigraDocCore.DocumentObjectModel.BorderStyle.Single, Unit.FromPoint(1.5), MigraDocCore.DocumentObjectModel.Colors.Black);
 
                 // The table is added only after every row and the border are built, so a failure
                 // part way adds nothing.

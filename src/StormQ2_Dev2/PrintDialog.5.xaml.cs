@@ -7,8 +7,8 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.IO;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.Rendering;
 using SQ2;
 using SQ2.SCS_Classes;
 using SQ2.Mat_Classes;
@@ -21,12 +21,12 @@ using SQ2.Structures.OutletStructure;
 using SQ2.Hydrology_Classes.TravelTime;
 using SQ2.Hydrology_Classes.VolumeEstimation;
 using SQ2.Results;
-using Table = MigraDoc.DocumentObjectModel.Tables.Table;
-using Row = MigraDoc.DocumentObjectModel.Tables.Row;
-using Column = MigraDoc.DocumentObjectModel.Tables.Column;
-using Edge = MigraDoc.DocumentObjectModel.Tables.Edge;
-using VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment;
-using Colors = MigraDoc.DocumentObjectModel.Colors;
+using Table = MigraDocCore.DocumentObjectModel.Tables.Table;
+using Row = MigraDocCore.DocumentObjectModel.Tables.Row;
+using Column = MigraDocCore.DocumentObjectModel.Tables.Column;
+using Edge = MigraDocCore.DocumentObjectModel.Tables.Edge;
+using VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment;
+using Colors = MigraDocCore.DocumentObjectModel.Colors;
 
 namespace StormQ2_Dev2
 {
@@ -123,7 +123,7 @@ namespace StormQ2_Dev2
                 row.HeadingFormat = true;
 
                 row.Height = Unit.FromInch(height[0]);
-                row.VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Bottom;
+                row.VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Bottom;
 
                 for (int i = 0; i < numPartitions; i++)
                 {
@@ -225,7 +225,7 @@ namespace StormQ2_Dev2
                     row.HeadingFormat = true;
 
                     row.Height = Unit.FromInch(height[0]);
-                    row.VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Center;
+                    row.VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Center;
 
                     for (int i = 0; i < numPartitions; i++)
                     {
@@ -314,7 +314,7 @@ namespace StormQ2_Dev2
                 row.HeadingFormat = true;
 
                 row.Height = Unit.FromInch(height[0]);
-                row.VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Center;
+                row.VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Center;
 
                 for (int i = 0; i < numPartitions; i++)
                 {

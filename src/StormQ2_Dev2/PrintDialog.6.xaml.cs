@@ -4,11 +4,11 @@ using System.Windows;
 using System.Windows.Media;
 using System.IO;
 using System.Windows.Controls;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.Rendering;
-using PdfSharp.Pdf.IO;
-using PdfSharp.Pdf;
-using PdfSharp.Drawing;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Pdf.IO;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Drawing;
 using System.ComponentModel;
 using System.Windows.Interop;
 
@@ -105,7 +105,7 @@ namespace StormQ2_Dev2
                 File.Copy(sourceFileName + "temp", destinationFileName, true);
                 // Clears ReadOnly so doc.Save can write back to the same path.
                 File.SetAttributes(destinationFileName, File.GetAttributes(destinationFileName) & ~FileAttributes.ReadOnly);
-                PdfSharp.Pdf.PdfDocument doc = PdfSharp.Pdf.IO.PdfReader.Open(destinationFileName);
+                PdfSharpCore.Pdf.PdfDocument doc = PdfSharpCore.Pdf.IO.PdfReader.Open(destinationFileName);
                 // PdfSharp stores the PDF version as major*10+minor, so 14 is PDF 1.4, the first
                 // version with transparency, which the alpha brush below relies on.
                 if (doc.Version < 14)

@@ -1,8 +1,8 @@
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using System;
 using System.Windows;
 using System.Windows.Media;
-using Style = MigraDoc.DocumentObjectModel.Style;
+using Style = MigraDocCore.DocumentObjectModel.Style;
 
 namespace StormQ2_Dev2
 {

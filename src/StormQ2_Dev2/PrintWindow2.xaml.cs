@@ -5,10 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections;
 using System.IO;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.Rendering;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.Rendering;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
 using Syncfusion.Data;
 using System.ComponentModel;
 using System.Reflection;
@@ -490,7 +490,7 @@ namespace StormQ2_Dev2
                 String PROGRAM_DATA_DIRECTORY = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "Storm QC");
                 // The DDL copy is written to a fixed name in the common application data "Storm
                 // QC" folder. A failure here is only reported, and the PDF is still rendered.
-                MigraDoc.DocumentObjectModel.IO.DdlWriter.WriteToFile(document, PROGRAM_DATA_DIRECTORY + "\\MigraDoc.mdddl");
+                MigraDocCore.DocumentObjectModel.IO.DdlWriter.WriteToFile(document, PROGRAM_DATA_DIRECTORY + "\\MigraDoc.mdddl");
             }
             catch (Exception ex)
             {
@@ -801,7 +801,7 @@ namespace StormQ2_Dev2
             }
         }
 
-        public static void DefineCover(MigraDoc.DocumentObjectModel.Document document)
+        public static void DefineCover(MigraDocCore.DocumentObjectModel.Document document)
         {
             // The cover is its own section, so its pages carry none of the body headers defined
             // later.

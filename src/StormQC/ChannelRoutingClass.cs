@@ -1,17 +1,15 @@
 using System;
 using System.ComponentModel;
 using System.Data;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using OxyPlot;
 using OxyPlot.Annotations;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using OxyPlot.Wpf;
-using Syncfusion.XlsIO;
-using Syncfusion.XlsIO.Implementation;
 
 namespace StormQC
 {

@@ -1,11 +1,9 @@
 using System;
 using System.ComponentModel;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using Syncfusion.XlsIO;
-using Syncfusion.XlsIO.Implementation;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
 
 namespace StormQC
 {

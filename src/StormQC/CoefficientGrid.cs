@@ -3,13 +3,8 @@ using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows;
 using Syncfusion.UI.Xaml.Grid;
-using Syncfusion.Windows.Shared;
-using Syncfusion.Data.Extensions;
 using Syncfusion.UI.Xaml.Grid.Helpers;
 using Syncfusion.Data;
-using Syncfusion.XlsIO;
-using Syncfusion.XlsIO.Implementation;
-using Syncfusion.UI.Xaml.TreeGrid;
 
 namespace StormQC
 {

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Syncfusion.XlsIO;
-using Syncfusion.XlsIO.Implementation;
 
 namespace StormQC
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using Syncfusion.XlsIO;
-using Syncfusion.XlsIO.Implementation;
 namespace StormQC
 {
     /// <summary>

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
-using Syncfusion.XlsIO;
-using Syncfusion.XlsIO.Implementation;
 
 namespace StormQC
 {
