@@ -1,4 +1,4 @@
-using SQ2;
+using static SQ2;
 using StormQ2_Dev2;
 using StormQ2_Dev2.Utilities;
 using System;

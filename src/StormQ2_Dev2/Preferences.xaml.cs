@@ -864,4 +864,120 @@ namespace StormQ2_Dev2
         }
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
     }
+
+    public class reservoirRoutingListClass : System.ComponentModel.INotifyPropertyChanged
+    {
+        public string distributionName;
+        private bool isselected = false;
+
+        public string DistributionName
+        {
+            get { return distributionName; }
+            set
+            {
+                distributionName = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("DistributionName"));
+            }
+        }
+
+        public bool IsSelected
+        {
+            get { return isselected; }
+            set
+            {
+                isselected = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("IsSelected"));
+            }
+        }
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+    }
+
+    public class peakDischargeListClass : System.ComponentModel.INotifyPropertyChanged
+    {
+        public string distributionName;
+        private bool isselected = false;
+
+        public string DistributionName
+        {
+            get { return distributionName; }
+            set
+            {
+                distributionName = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("DistributionName"));
+            }
+        }
+
+        public bool IsSelected
+        {
+            get { return isselected; }
+            set
+            {
+                isselected = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("IsSelected"));
+            }
+        }
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+    }
+
+    public class curveNumberWeightingListClass : System.ComponentModel.INotifyPropertyChanged
+    {
+        public string distributionName;
+        private bool isselected = false;
+
+        public string DistributionName
+        {
+            get { return distributionName; }
+            set
+            {
+                distributionName = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("DistributionName"));
+            }
+        }
+
+        public bool IsSelected
+        {
+            get { return isselected; }
+            set
+            {
+                isselected = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("IsSelected"));
+            }
+        }
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+    }
+
+    public class volumeEstimationListClass : System.ComponentModel.INotifyPropertyChanged
+    {
+        public string distributionName;
+        private bool isselected = false;
+
+        public string DistributionName
+        {
+            get { return distributionName; }
+            set
+            {
+                distributionName = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("DistributionName"));
+            }
+        }
+
+        public bool IsSelected
+        {
+            get { return isselected; }
+            set
+            {
+                isselected = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("IsSelected"));
+            }
+        }
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+    }
 }

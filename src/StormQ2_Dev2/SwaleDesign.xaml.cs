@@ -1,7 +1,7 @@
 namespace StormQ2_Dev2
 {
     using StormQ2_Dev2.Utilities;
-    using SQ2;
+    using static SQ2;
     using System;
     using System.Windows;
     using System.Windows.Controls;

@@ -18,7 +18,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Xml;
 
-using SQ2 = StormQ2_Dev2.HelperMethodsClass;
 using StormQ2_Dev2.Utilities;
 
 namespace StormQ2_Dev2
