@@ -257,8 +257,8 @@ namespace StormQ2_Dev2
             SQ2.UserProject.ListofEnergyBalances[listvEnergyBalanceDesigns.SelectedIndex].AllowableReleaseRate = allowedrelease.ToString("0.000");
             SQ2.UserProject.ListofEnergyBalances[listvEnergyBalanceDesigns.SelectedIndex].IFFactor = improvementfactor.ToString("0.0");
             
-            // The combo Text bindings are OneWay, so the chosen hydrograph names reach the design
-            // only through these assignments.
+            // The combo Text bindings already write the chosen hydrograph names; these assignments
+            // store them again with the results.
             SQ2.UserProject.ListofEnergyBalances[listvEnergyBalanceDesigns.SelectedIndex].PredevelopmentHydrograph = comboPredevelopmentHydrographs.Text;
             SQ2.UserProject.ListofEnergyBalances[listvEnergyBalanceDesigns.SelectedIndex].PostdevelopmentHydrograph = comboPostdevelopmentHydrographs.Text;
             SQ2.UserProject.ListofEnergyBalances[listvEnergyBalanceDesigns.SelectedIndex].PredevelopmentPeak = SQ2.UserProject.ListofGlobalHydrographs[comboPredevelopmentHydrographs.SelectedIndex].Peak.ToString("0.000");
