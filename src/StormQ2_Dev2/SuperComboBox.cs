@@ -25,7 +25,7 @@ namespace StormQ2_Dev2
             {
                 // A pick fills in the entry's value; an entry matched by typed text changes nothing.
                 object entry = comboBox.SelectedItem;
-                string picked = entry == null ? null : entry.GetType().GetProperty(ValuePath(entry)).GetValue(entry, null) as string;
+                string picked = entry == null ? null : entry.GetType().GetProperty(PickedPath(entry)).GetValue(entry, null) as string;
                 if (picked != null && picked != Value)
                 {
                     Value = picked;
@@ -44,6 +44,12 @@ namespace StormQ2_Dev2
         }
 
         /// <summary>
+        /// The entry property a pick fills in, where a box needs another one than its entry type's
+        /// (a travel time in minutes, TotalTimeMinutes, instead of hours).
+        /// </summary>
+        public string ValuePath { get; set; }
+
+        /// <summary>
         /// The entries to pick from; null empties the list, so callers set null and then the list
         /// again to refresh it.
         /// </summary>
@@ -57,7 +63,7 @@ namespace StormQ2_Dev2
                 foreach (object entry in value ?? new object[0])
                 {
                     comboBox.DisplayMemberPath = entry is TravelTimeListClass ? "TravelTimeName" : "Name";
-                    TextSearch.SetTextPath(comboBox, ValuePath(entry));
+                    TextSearch.SetTextPath(comboBox, PickedPath(entry));
                     break;
                 }
                 comboBox.ItemsSource = value;
@@ -66,8 +72,9 @@ namespace StormQ2_Dev2
             }
         }
 
-        private static string ValuePath(object entry)
+        private string PickedPath(object entry)
         {
+            if (ValuePath != null) return ValuePath;
             if (entry is ManningEntry) return "ManningCoefficient";
             if (entry is KEntry) return "KCoefficient";
             if (entry is CCoefficientEntry) return "RationalC";

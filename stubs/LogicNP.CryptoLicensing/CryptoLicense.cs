@@ -20,6 +20,18 @@ namespace LogicNP.CryptoLicensing
         public string RegistryStoragePath { get; set; } = "";
         public string LicenseServiceURL { get; set; }
 
+        /// <summary>A licence code given to activate; this stand-in accepts none.</summary>
+        public string LicenseCode
+        {
+            get { return licenseCode; }
+            set
+            {
+                licenseCode = value;
+                Status = LicenseStatus.InValid;
+            }
+        }
+        private string licenseCode;
+
         /// <summary>Never Valid: this stand-in holds no licence.</summary>
         public LicenseStatus Status { get; private set; } = LicenseStatus.NotValidated;
 
@@ -29,6 +41,9 @@ namespace LogicNP.CryptoLicensing
             Status = LicenseStatus.InValid;
             return false;
         }
+
+        /// <summary>Nothing is stored: no licence is ever valid here.</summary>
+        public bool Save() { return false; }
 
         public bool Deactivate() { return false; }
 
