@@ -498,7 +498,7 @@ namespace StormQ2_Dev2
             }
 
             // Create a renderer for PDF that uses Unicode font encoding
-            PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer();
+            PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(true);
             pf.Title = "Rendering .PDF file...";
             try
             {
