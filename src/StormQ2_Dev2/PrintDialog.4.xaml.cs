@@ -136,7 +136,7 @@ namespace StormQ2_Dev2
                             // Row index 6, column 1 (the Rf column) is printed as "N/A". The
                             // Anderson table must have at least seven rows, or the exception stops
                             // printing of this peak and all later ones.
-                            dtAnderson.Rows[6][1] = "N/A";
+                            dtAnderson.Rows[6].SetField(1, "N/A");
 
                             // These arrays define the layout of the Anderson Table
                             headers = new string[] { "Tr\r\n(yr)", "Rf", "K", "A\r\n(sq. mi.)", "T\r\n(hrs)", "Q\r\n(cfs)" };
