@@ -92,5 +92,102 @@ namespace StormQ2_Dev2
             Q = (1.49 / n) * Math.Pow(R, 2.0 / 3) * Math.Pow(S, 0.5) * A;
             return Q;
         }
+
+        /// <summary>
+        /// Flow area A, wetted perimeter P and top width T of a circular barrel of diameter D
+        /// flowing y deep, with Theta the wetted central angle as in StandardStepComputeUpstreamDepth.
+        /// Example: D = 2 and y = 0.5 give A = 0.614 sq ft, P = 2.094 ft and T = 1.732 ft.
+        /// </summary>
+        private static void PipeSection(double y, double D, out double A, out double P, out double T)
+        {
+            double Theta = 2 * Math.Acos(1 - 2 * Math.Min(Math.Max(y, 0), D) / D);
+            A = Math.Pow(D, 2) / 8 * (Theta - Math.Sin(Theta));
+            P = Theta * D / 2;
+            T = D * Math.Sin(Theta / 2);
+        }
+
+        /// <summary>
+        /// Manning flow of a circular barrel flowing y deep, Q = (1.486/n)·A·R^(2/3)·S^(1/2), in cfs.
+        /// </summary>
+        private static double PipeManningFlow(double y, double n, double S, double D)
+        {
+            PipeSection(y, D, out double A, out double P, out _);
+            return P > 0 ? (1.486 / n) * A * Math.Pow(A / P, 2.0 / 3) * Math.Sqrt(S) : 0;
+        }
+
+        /// <summary>
+        /// Critical depth of a circular barrel: the depth where Q²·T/(g·A³) = 1, found by bisection
+        /// between the invert and the crown. n and S do not enter it. Zero flow gives 0. Example: Q =
+        /// 10 cfs in D = 2 ft gives about 1.13 ft.
+        /// </summary>
+        public double CriticalDepth(double Q, double n, double S, double D)
+        {
+            double low = 0;
+            double high = D;
+            if (Q <= 0) return 0;
+            for (int i = 0; i < 60; i++)
+            {
+                double y = (low + high) / 2;
+                PipeSection(y, D, out double A, out _, out double T);
+                // The Froude number squared falls as the depth rises, so a value above 1 means the
+                // critical depth lies deeper.
+                if (Math.Pow(Q, 2) * T / (32.2 * Math.Pow(A, 3)) > 1)
+                {
+                    low = y;
+                }
+                else
+                {
+                    high = y;
+                }
+            }
+            return (low + high) / 2;
+        }
+
+        /// <summary>
+        /// Normal depth of a circular barrel by Manning, found by bisection up to 0.938·D, where the
+        /// part-full flow peaks. A flow at or above that peak fills the barrel and gives D; zero flow
+        /// gives 0. Example: Q = 10 cfs, n = 0.013, S = 0.01 and D = 2 ft give about 0.93 ft.
+        /// </summary>
+        public double NormalDepthfromFlow(double Q, double n, double S, double D)
+        {
+            double low = 0;
+            double high = 0.938 * D;
+            if (Q <= 0) return 0;
+            if (Q >= PipeManningFlow(high, n, S, D)) return D;
+            for (int i = 0; i < 60; i++)
+            {
+                double y = (low + high) / 2;
+                if (PipeManningFlow(y, n, S, D) < Q)
+                {
+                    low = y;
+                }
+                else
+                {
+                    high = y;
+                }
+            }
+            return (low + high) / 2;
+        }
+
+        /// <summary>
+        /// The slope on which Q flows at its critical depth dc: Sc = (Q·n / (1.486·A·R^(2/3)))² with A
+        /// and R taken at dc. A depth of 0 gives 0.
+        /// </summary>
+        public double CriticalSlope(double Q, double n, double D, double dc)
+        {
+            PipeSection(dc, D, out double A, out double P, out _);
+            if (A <= 0) return 0;
+            return Math.Pow(Q * n / (1.486 * A * Math.Pow(A / P, 2.0 / 3)), 2);
+        }
+
+        /// <summary>
+        /// Appends one row (Depth, Discharge, Area, Perimeter) for a circular barrel flowing depth deep
+        /// to PipeDepthAreaPerimeter, the discharge by Manning.
+        /// </summary>
+        public void AreafromPipeDischarge(double depth, double n, double S, double D)
+        {
+            PipeSection(depth, D, out double A, out double P, out _);
+            PipeDepthAreaPerimeter.Rows.Add(depth, PipeManningFlow(depth, n, S, D), A, P);
+        }
     }
 }

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Xml.Serialization;
-using StormQ2_Dev2.Mainframe;
 using StormQ2_Dev2.Utilities;
 using System.Data;
 

@@ -807,5 +807,148 @@ namespace StormQ2_Dev2
                 Q[StageNumber + 1, DRCPosition] = Qinlet;
             }
         }
+
+        // The stage routines below follow DischargePipe: the first argument is the water surface
+        // downstream of the stage (the riser box level with an outfall pipe, else the minimum
+        // elevation), the second the pond water surface, the third the 1-based stage number and
+        // the fourth the elevation step. Each writes its flow in cfs to Q[StageNumber, DRCPosition].
+        // The orifices read CrownElevation and Area at the stage number, which the caller sets.
+
+        public void CircularOrifice(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition)
+        {
+            double Invert = Convert.ToDouble(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1].Invert);
+            OrificeStage(DownstreamWS, PondWS, StageNumber, DRCPosition, (Invert + CrownElevation[StageNumber]) / 2, 1.5);
+        }
+
+        public void RectangularOrifice(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition)
+        {
+            double Invert = Convert.ToDouble(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1].Invert);
+            OrificeStage(DownstreamWS, PondWS, StageNumber, DRCPosition, (Invert + CrownElevation[StageNumber]) / 2, 1.5);
+        }
+
+        /// <summary>
+        /// The V points down with its apex at the invert, so the centroid lies two thirds of the
+        /// height up and the weir flow below the crown grows with the head to the power 2.5.
+        /// </summary>
+        public void VNotchOrifice(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition)
+        {
+            double Invert = Convert.ToDouble(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1].Invert);
+            OrificeStage(DownstreamWS, PondWS, StageNumber, DRCPosition, Invert + 2.0 / 3 * (CrownElevation[StageNumber] - Invert), 2.5);
+        }
+
+        /// <summary>
+        /// With the pond at or above the crown: orifice flow Q = C·A·sqrt(2g·h), h the head above the
+        /// centroid, or above the downstream water surface once that is higher. Below the crown: weir
+        /// flow over the invert, Q = Qc·(H/Hc)^Power with H the head on the invert and Hc the opening
+        /// height, scaled so that it meets the orifice flow Qc at the crown, and drowned by the
+        /// downstream water surface. Example: C = 0.6, a 1 ft circle with its invert at 100 passes
+        /// 2.67 cfs at 101 and 4.63 cfs at 102.
+        /// </summary>
+        private void OrificeStage(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition, double Centroid, double Power)
+        {
+            OutletStructureClass.Stage stage = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1];
+            double g = 32.2;
+            double C = Convert.ToDouble(stage.DischargeCoefficient);
+            double Invert = Convert.ToDouble(stage.Invert);
+            double Crown = CrownElevation[StageNumber];
+
+            if (PondWS <= Invert || DownstreamWS >= PondWS)
+            {
+                Q[StageNumber, DRCPosition] = 0;
+            }
+            else if (PondWS >= Crown)
+            {
+                Q[StageNumber, DRCPosition] = C * Area[StageNumber] * Math.Sqrt(2 * g * (PondWS - Math.Max(Centroid, DownstreamWS)));
+            }
+            else
+            {
+                double Qc = C * Area[StageNumber] * Math.Sqrt(2 * g * (Crown - Centroid));
+                Q[StageNumber, DRCPosition] = Drowned(Qc * Math.Pow((PondWS - Invert) / (Crown - Invert), Power), PondWS - Invert, DownstreamWS - Invert, Power);
+            }
+        }
+
+        /// <summary>
+        /// Sharp-crested weir over the crest (Invert) of length Width: Q = C·L·H^1.5, drowned by the
+        /// downstream water surface. Example: C = 3.1, L = 2 ft and H = 0.5 ft give 2.19 cfs.
+        /// </summary>
+        public void RectangularWeir(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition)
+        {
+            OutletStructureClass.Stage stage = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1];
+            double H = Math.Max(PondWS - Convert.ToDouble(stage.Invert), 0);
+            double Qfree = Convert.ToDouble(stage.DischargeCoefficient) * Convert.ToDouble(stage.Width) * Math.Pow(H, 1.5);
+            Q[StageNumber, DRCPosition] = Drowned(Qfree, H, DownstreamWS - Convert.ToDouble(stage.Invert), 1.5);
+        }
+
+        /// <summary>
+        /// V-notch weir with its apex at the Invert: Q = C·tan(θ/2)·H^2.5, θ the interior angle in
+        /// degrees, drowned by the downstream water surface. Example: C = 2.5, θ = 90 and H = 1 ft
+        /// give 2.5 cfs.
+        /// </summary>
+        public void VNotchWeir(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition)
+        {
+            OutletStructureClass.Stage stage = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1];
+            double H = Math.Max(PondWS - Convert.ToDouble(stage.Invert), 0);
+            double Qfree = Convert.ToDouble(stage.DischargeCoefficient) * Math.Tan(Convert.ToDouble(stage.InteriorAngle) * Math.PI / 180 / 2) * Math.Pow(H, 2.5);
+            Q[StageNumber, DRCPosition] = Drowned(Qfree, H, DownstreamWS - Convert.ToDouble(stage.Invert), 2.5);
+        }
+
+        /// <summary>
+        /// Broad weir flow over the spillway crest (Invert) of length Width, Q = C·L·H^1.5. The
+        /// spillway spills outside the riser, so the downstream water surface does not drown it.
+        /// </summary>
+        public void EmergencySpillway(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition)
+        {
+            OutletStructureClass.Stage stage = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1];
+            double H = Math.Max(PondWS - Convert.ToDouble(stage.Invert), 0);
+            Q[StageNumber, DRCPosition] = Convert.ToDouble(stage.DischargeCoefficient) * Convert.ToDouble(stage.Width) * Math.Pow(H, 1.5);
+        }
+
+        /// <summary>
+        /// Open riser top: the stage coefficient is the weir coefficient on the perimeter.
+        /// </summary>
+        public void RiserPipe(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition)
+        {
+            CrestOpening(DownstreamWS, PondWS, StageNumber, DRCPosition, Convert.ToDouble(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1].DischargeCoefficient));
+        }
+
+        /// <summary>
+        /// A grate added in this window holds no coefficient (AddStage gives it none, an imported
+        /// one does); it then takes 3.1, the weir coefficient AddStage gives a riser crest.
+        /// </summary>
+        public void GrateInlet(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition)
+        {
+            double Cw = Double.TryParse(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1].DischargeCoefficient, out double c) ? c : 3.1;
+            CrestOpening(DownstreamWS, PondWS, StageNumber, DRCPosition, Cw);
+        }
+
+        /// <summary>
+        /// A horizontal opening at the crest (Invert) passes the smaller of weir flow over its
+        /// Perimeter, Q = Cw·P·H^1.5, and orifice flow through its Area, Q = Co·A·sqrt(2g·H), with Co
+        /// 0.6, the coefficient AddStage gives orifices. The downstream water surface drowns the weir
+        /// and cuts the orifice head. Example: Cw = 3.1, P = 12.57 ft and A = 12.57 sq ft (a 4 ft
+        /// riser) give 38.96 cfs at H = 1 ft (weir) and 121.01 cfs at H = 4 ft (orifice).
+        /// </summary>
+        private void CrestOpening(double DownstreamWS, double PondWS, int StageNumber, int DRCPosition, double Cw)
+        {
+            OutletStructureClass.Stage stage = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].Stages[StageNumber - 1];
+            double g = 32.2;
+            double Crest = Convert.ToDouble(stage.Invert);
+            double H = Math.Max(PondWS - Crest, 0);
+            double Qweir = Drowned(Cw * Convert.ToDouble(stage.Perimeter) * Math.Pow(H, 1.5), H, DownstreamWS - Crest, 1.5);
+            double Qorifice = 0.6 * Convert.ToDouble(stage.Area) * Math.Sqrt(2 * g * Math.Max(PondWS - Math.Max(Crest, DownstreamWS), 0));
+            Q[StageNumber, DRCPosition] = Math.Min(Qweir, Qorifice);
+        }
+
+        /// <summary>
+        /// Villemonte's submerged-weir reduction: Qfree·(1 - (Hd/H)^Power)^0.385, with H the head on the
+        /// crest upstream and Hd downstream. No downstream head leaves Qfree, and a downstream head
+        /// that reaches the upstream one stops the flow.
+        /// </summary>
+        private static double Drowned(double Qfree, double H, double Hd, double Power)
+        {
+            if (Hd <= 0) return Qfree;
+            if (Hd >= H) return 0;
+            return Qfree * Math.Pow(1 - Math.Pow(Hd / H, Power), 0.385);
+        }
     }
 }

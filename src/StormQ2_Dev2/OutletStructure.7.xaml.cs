@@ -6,11 +6,6 @@ using System.Windows;
 
 using Syncfusion.UI.Xaml.Grid;
 
-using StormQC.Models;
-using StormQC.Controllers;
-using StormQC.Model_Views;
-using StormQC.AddIn;
-using static StormQC.Utility;
 
 namespace StormQ2_Dev2
 {

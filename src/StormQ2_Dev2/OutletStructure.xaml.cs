@@ -24,7 +24,6 @@ using Microsoft.Win32;
 using MigraDocCore.Rendering;
 using MigraDocCore.DocumentObjectModel.Shapes.Charts;
 using System.Windows.Ink;
-using Xceed.Wpf.Toolkit.Core.Input;
 using Xceed.Wpf.Toolkit;
 
 namespace StormQ2_Dev2
