@@ -180,7 +180,7 @@ namespace StormQ2_Dev2
                 StepTwo.Columns.Add("Constant Inflow (cfs)", typeof(string));
                 // Later code addresses these columns by position: 1 inflow, 2 I1+I2, 3 2S/dt-O, 4
                 // 2S/dt+O, 5 outflow, 6 storage, 7 elevation, 8 infiltration, 9 bypass, 10
-                // drawdown.
+                // drawdown, 11 constant inflow.
                 StepTwo.Columns[0].ColumnName = "Time";
                 StepTwo.Columns[1].ColumnName = "Inflow";
                 StepTwo.Columns[2].ColumnName = "Iterm";
@@ -397,7 +397,7 @@ namespace StormQ2_Dev2
                         lbOutletStructures.SelectedIndex].RoutedHydrographs[RoutedIndex].ConstantInflowIsChecked
              && double.TryParse(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].RoutedHydrographs[RoutedIndex].ConstantInflow, out _))
                     {
-                        StepTwo.Rows[StepTwo.Rows.Count - 1][10] = Convert.ToDouble(SQ2.UserProject.ListofOutletStructures[
+                        StepTwo.Rows[StepTwo.Rows.Count - 1][11] = Convert.ToDouble(SQ2.UserProject.ListofOutletStructures[
                             lbOutletStructures.SelectedIndex].RoutedHydrographs[RoutedIndex].ConstantInflow).ToString("N3");
 
                         StepTwo.Rows[StepTwo.Rows.Count - 1][1] = (Convert.ToDouble(StepTwo.Rows[StepTwo.Rows.Count - 1][1])
@@ -407,7 +407,7 @@ namespace StormQ2_Dev2
                     }
                     else
                     {
-                        StepTwo.Rows[StepTwo.Rows.Count - 1][10] = "N/A";
+                        StepTwo.Rows[StepTwo.Rows.Count - 1][11] = "N/A";
                     }
 
 

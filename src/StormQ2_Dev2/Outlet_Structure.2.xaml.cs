@@ -523,7 +523,7 @@ namespace StormQ2_Dev2
                     rr.ConstantInflow = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ConstantInflow;
                     rr.BasinBypassIsChecked = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].BasinBypassIsChecked;
                     rr.InfiltrationRateIsChecked = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].InfiltrationRateIsChecked;
-                    rr.ConstantInflowIsChecked = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].InfiltrationRateIsChecked;
+                    rr.ConstantInflowIsChecked = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ConstantInflowIsChecked;
                     rr.BasinDrawdownIsChecked = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].BasinDrawdownIsChecked;
                 }
                 SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].RoutedHydrographs.Add(rr);
