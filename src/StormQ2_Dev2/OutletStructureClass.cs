@@ -180,7 +180,7 @@ namespace StormQ2_Dev2
                 StepTwo.Columns.Add("Constant Inflow (cfs)", typeof(string));
                 // Later code addresses these columns by position: 1 inflow, 2 I1+I2, 3 2S/dt-O, 4
                 // 2S/dt+O, 5 outflow, 6 storage, 7 elevation, 8 infiltration, 9 bypass, 10
-                // drawdown.
+                // drawdown, 11 constant inflow.
                 StepTwo.Columns[0].ColumnName = "Time";
                 StepTwo.Columns[1].ColumnName = "Inflow";
                 StepTwo.Columns[2].ColumnName = "Iterm";
@@ -397,7 +397,7 @@ namespace StormQ2_Dev2
                         lbOutletStructures.SelectedIndex].RoutedHydrographs[RoutedIndex].ConstantInflowIsChecked
              && double.TryParse(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].RoutedHydrographs[RoutedIndex].ConstantInflow, out _))
                     {
-                        StepTwo.Rows[StepTwo.Rows.Count - 1][10] = Convert.ToDouble(SQ2.UserProject.ListofOutletStructures[
+                        StepTwo.Rows[StepTwo.Rows.Count - 1][11] = Convert.ToDouble(SQ2.UserProject.ListofOutletStructures[
                             lbOutletStructures.SelectedIndex].RoutedHydrographs[RoutedIndex].ConstantInflow).ToString("N3");
 
                         StepTwo.Rows[StepTwo.Rows.Count - 1][1] = (Convert.ToDouble(StepTwo.Rows[StepTwo.Rows.Count - 1][1])
@@ -407,7 +407,7 @@ namespace StormQ2_Dev2
                     }
                     else
                     {
-                        StepTwo.Rows[StepTwo.Rows.Count - 1][10] = "N/A";
+                        StepTwo.Rows[StepTwo.Rows.Count - 1][11] = "N/A";
                     }
 
 
@@ -798,6 +798,30 @@ namespace StormQ2_Dev2
                 {
                     RoutedHydrographs.SelectedIndex = 0;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Text placed at fixed screen pixels rather than data coordinates, so it stays put when the
+        /// plot is zoomed or panned.
+        /// </summary>
+        public class CustomTextAnnotation : OxyPlot.Annotations.Annotation
+        {
+            public CustomTextAnnotation()
+            {
+            }
+
+            public string Text { get; set; }
+            public double X { get; set; }
+            public double Y { get; set; }
+
+            public override void Render(IRenderContext rc)
+            {
+                base.Render(rc);
+                // Y counts up from the bottom edge: Y = 15 puts the text 15 px above the bottom of
+                // the plot, with 12 px line spacing.
+                var pos = new ScreenPoint(X, PlotModel.Height - Y);
+                rc.DrawMultilineText(pos, Text, this.TextColor, Font, FontSize, FontWeight, 12.0);
             }
         }
     }
