@@ -19,7 +19,7 @@ namespace StormQ2_Dev2
         {
             // The list view selection indexes ListofHydrographs directly, so both must keep the
             // same order, and an item must be selected.
-            DefineNRCS.HydrographClass _ProjectController = SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex];
+            HydrographClass _ProjectController = SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex];
 
             int RowCount = 0;
 
@@ -66,6 +66,16 @@ namespace StormQ2_Dev2
                         return;
                     }
                 }
+            }
+
+            // The unit discharges come from TR55Tables.csv (PopulateTR55Tables). A distribution whose
+            // table has no rows stops here like bad input, before the lookups below would fail.
+            DataTable lookupTable = new[] { TR55TypeI, TR55TypeIA, TR55TypeII, TR55TypeIII }.FirstOrDefault(t => t.TableName == _ProjectController.DistributionTypeTR55);
+            if (lookupTable != null && lookupTable.Rows.Count == 0)
+            {
+                grpTR55AreaInput.Header = "TR-55 Hydrograph Generation: no " + lookupTable.TableName + " unit discharges in TR55Tables.csv";
+                BadDataTR55();
+                return;
             }
 
             double TC_LowerBound = 0.0;
@@ -1231,7 +1241,7 @@ namespace StormQ2_Dev2
                             // Each period passes its own name suffix and its own
                             // GlobalHydrographIndex field. The returned Peak and Volume are passed
                             // on to the plot.
-                            Globals.GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-1-Year", _ProjectController.GlobalHydrographIndex1Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
+                            GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-1-Year", _ProjectController.GlobalHydrographIndex1Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
                             Globals.AddtoGlobalHydrographs(myCurrentHydrograph, _ProjectController.GlobalHydrographIndex1Year);
 
                             HydrographPlotMethod(FinalHydrographPlot1Y, _ProjectController.FinalHydrographs[h], myCurrentHydrograph.Peak, myCurrentHydrograph.Volume, "TR-55 1-Year");
@@ -1255,7 +1265,7 @@ namespace StormQ2_Dev2
                             dgvSummary2Year.ItemsSource = null;
                             dgvSummary2Year.ItemsSource = _ProjectController.SummaryTables[h];
 
-                            Globals.GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-2-Year", _ProjectController.GlobalHydrographIndex2Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
+                            GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-2-Year", _ProjectController.GlobalHydrographIndex2Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
                             Globals.AddtoGlobalHydrographs(myCurrentHydrograph, _ProjectController.GlobalHydrographIndex2Year);
 
                             HydrographPlotMethod(FinalHydrographPlot2Y, _ProjectController.FinalHydrographs[h], myCurrentHydrograph.Peak, myCurrentHydrograph.Volume, "TR-55 2-Year");
@@ -1275,7 +1285,7 @@ namespace StormQ2_Dev2
                             dgvSummary5Year.ItemsSource = null;
                             dgvSummary5Year.ItemsSource = _ProjectController.SummaryTables[h];
 
-                            Globals.GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-5-Year", _ProjectController.GlobalHydrographIndex5Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
+                            GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-5-Year", _ProjectController.GlobalHydrographIndex5Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
                             Globals.AddtoGlobalHydrographs(myCurrentHydrograph, _ProjectController.GlobalHydrographIndex5Year);
 
                             HydrographPlotMethod(FinalHydrographPlot5Y, _ProjectController.FinalHydrographs[h], myCurrentHydrograph.Peak, myCurrentHydrograph.Volume, "TR-55 5-Year");
@@ -1294,7 +1304,7 @@ namespace StormQ2_Dev2
                             dgvSummary10Year.ItemsSource = null;
                             dgvSummary10Year.ItemsSource = _ProjectController.SummaryTables[h];
 
-                            Globals.GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-10-Year", _ProjectController.GlobalHydrographIndex10Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
+                            GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-10-Year", _ProjectController.GlobalHydrographIndex10Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
                             Globals.AddtoGlobalHydrographs(myCurrentHydrograph, _ProjectController.GlobalHydrographIndex10Year);
 
                             HydrographPlotMethod(FinalHydrographPlot10Y, _ProjectController.FinalHydrographs[h], myCurrentHydrograph.Peak, myCurrentHydrograph.Volume, "TR-55 10-Year");
@@ -1313,7 +1323,7 @@ namespace StormQ2_Dev2
                             dgvSummary25Year.ItemsSource = null;
                             dgvSummary25Year.ItemsSource = _ProjectController.SummaryTables[h];
 
-                            Globals.GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-25-Year", _ProjectController.GlobalHydrographIndex25Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
+                            GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-25-Year", _ProjectController.GlobalHydrographIndex25Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
                             Globals.AddtoGlobalHydrographs(myCurrentHydrograph, _ProjectController.GlobalHydrographIndex25Year);
 
                             HydrographPlotMethod(FinalHydrographPlot25Y, _ProjectController.FinalHydrographs[h], myCurrentHydrograph.Peak, myCurrentHydrograph.Volume, "TR-55 25-Year");
@@ -1332,7 +1342,7 @@ namespace StormQ2_Dev2
                             dgvSummary50Year.ItemsSource = null;
                             dgvSummary50Year.ItemsSource = _ProjectController.SummaryTables[h];
 
-                            Globals.GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-50-Year", _ProjectController.GlobalHydrographIndex50Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
+                            GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-50-Year", _ProjectController.GlobalHydrographIndex50Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
                             Globals.AddtoGlobalHydrographs(myCurrentHydrograph, _ProjectController.GlobalHydrographIndex50Year);
 
                             HydrographPlotMethod(FinalHydrographPlot50Y, _ProjectController.FinalHydrographs[h], myCurrentHydrograph.Peak, myCurrentHydrograph.Volume, "TR-55 50-Year");
@@ -1352,7 +1362,7 @@ namespace StormQ2_Dev2
                             dgvSummary100Year.ItemsSource = null;
                             dgvSummary100Year.ItemsSource = _ProjectController.SummaryTables[h];
 
-                            Globals.GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-100-Year", _ProjectController.GlobalHydrographIndex100Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
+                            GlobalHydrograph myCurrentHydrograph = Globals.HydrographPeakFlow(_ProjectController.Name + "-100-Year", _ProjectController.GlobalHydrographIndex100Year, "TR-55", _ProjectController.StartTime, _ProjectController.FinalHydrographs[h], 0, 1);
                             Globals.AddtoGlobalHydrographs(myCurrentHydrograph, _ProjectController.GlobalHydrographIndex100Year);
 
                             HydrographPlotMethod(FinalHydrographPlot100Y, _ProjectController.FinalHydrographs[h], myCurrentHydrograph.Peak, myCurrentHydrograph.Volume, "TR-55 100-Year");
@@ -1366,6 +1376,41 @@ namespace StormQ2_Dev2
                         LastNum = x + 1;
                         break;
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Loads the TR-55 tabular hydrograph unit discharges (TR-55 Exhibit 5, csm/in) from
+        /// TR55Tables.csv in the program folder. Each table is named by its distribution ("Type I",
+        /// "Type IA", "Type II", "Type III") and takes its columns from the file's header line: IAP,
+        /// TC, TT (hours), then ColD to ColAI. Each further line is a distribution name followed by
+        /// those 35 numbers, written with a '.' decimal point. ComputeTR55 matches Ia/P, Tc and Tt
+        /// exactly and takes the row 12 further down as the same Tc and Tt at Ia/P + 0.2, so each
+        /// distribution lists, per Tc, its 12 Tt rows at Ia/P 0.1, then at 0.3, then at 0.5.
+        /// </summary>
+        public void PopulateTR55Tables()
+        {
+            TR55TypeI = new DataTable("Type I");
+            TR55TypeIA = new DataTable("Type IA");
+            TR55TypeII = new DataTable("Type II");
+            TR55TypeIII = new DataTable("Type III");
+            DataTable[] tables = { TR55TypeI, TR55TypeIA, TR55TypeII, TR55TypeIII };
+            string[] lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TR55Tables.csv"));
+            foreach (DataTable table in tables)
+            {
+                foreach (string column in lines[0].Split(',').Skip(1))
+                {
+                    table.Columns.Add(column, typeof(double));
+                }
+            }
+            for (int i = 1; i < lines.Length; i++)
+            {
+                string[] cells = lines[i].Split(',');
+                DataTable table = tables.FirstOrDefault(t => t.TableName == cells[0]);
+                if (table != null)
+                {
+                    table.Rows.Add(cells.Skip(1).Select(cell => (object)double.Parse(cell, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
                 }
             }
         }
