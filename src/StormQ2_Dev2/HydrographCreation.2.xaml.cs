@@ -224,6 +224,20 @@ namespace StormQ2_Dev2
             }
         }
         /// <summary>
+        /// The box is bound to CoefficientsChecked, and its SourceUpdated recomputes; these only
+        /// show the a/b inputs while the critical storm is chosen.
+        /// </summary>
+        private void chkCriticalStorm_Checked(object sender, RoutedEventArgs e)
+        {
+            grpABInput.Visibility = Visibility.Visible;
+        }
+
+        private void chkCriticalStorm_Unchecked(object sender, RoutedEventArgs e)
+        {
+            grpABInput.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
         /// Builds a Snyder UH, resamples it to the rainfall step and convolves it with the selected
         /// distribution.
         /// </summary>

@@ -3,13 +3,12 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using OxyPlot;
+using OxyPlot.Annotations;
 using OxyPlot.Axes;
+using OxyPlot.Series;
 using OxyPlot.Wpf;
 using StormQ2_Dev2.Utilities;
 using System.Windows.Controls;
-using SQ_Graphics;
-using StormQ2.General;
-using StormQ2.Tools;
 using System.Linq.Expressions;
 
 namespace StormQ2_Dev2
@@ -712,6 +711,164 @@ namespace StormQ2_Dev2
             {
                 MessageBox.Show(e.ToString());
                 BadData_NRCS();
+            }
+        }
+
+        /// <summary>
+        /// Straight-line interpolation at x. When x0 equals x1 the mean of y0 and y1 is returned
+        /// instead of dividing by zero.
+        /// </summary>
+        public static double linear(double x, double x0, double x1, double y0, double y1)
+        {
+            if ((x1 - x0) == 0)
+            {
+                return (y0 + y1) / 2;
+            }
+            return y0 + (x - x0) * (y1 - y0) / (x1 - x0);
+        }
+
+        /// <summary>
+        /// One root of a·x² + b·x + c = 0, the + or − square-root branch by pos. A negative
+        /// discriminant gives NaN.
+        /// </summary>
+        private static double quadForm(double a, double b, double c, bool pos)
+        {
+            double det = b * b - 4 * a * c;
+            if (det < 0) return double.NaN;
+            return ((pos ? +1 : -1) * Math.Sqrt(det) - b) / (2 * a);
+        }
+
+        /// <summary>
+        /// Numbers, booleans and strings parsed in the current culture pass when min ≤ value ≤
+        /// max. A range error writes the limits in red into the group header; a pass restores the
+        /// normal header. Null, DateTime, other types and unparsable text return false and leave
+        /// the header as it is.
+        /// </summary>
+        public static bool IsValid(object Expression, GroupBox groupBox, string normalTextString, string caption, double min, double max)
+        {
+            TextBlock tb = new TextBlock();
+            double value;
+            if (Expression == null || Expression is DateTime)
+                return false;
+            if (Expression is Int16 || Expression is Int32 || Expression is Int64 || Expression is Decimal || Expression is Single || Expression is Double || Expression is Boolean)
+                value = Convert.ToDouble(Expression);
+            else if (!(Expression is string) || !double.TryParse((string)Expression, out value))
+                return false;
+
+            if (value < min || value > max)
+            {
+                tb.Text = "Error : " + min.ToString("N2") + " < " + caption + " <= " + max.ToString("N2");
+                tb.Foreground = System.Windows.Media.Brushes.Red;
+                groupBox.Header = tb;
+                groupBox.BorderThickness = new Thickness(2);
+                groupBox.BorderBrush = System.Windows.Media.Brushes.Red;
+                return false;
+            }
+            tb.Text = normalTextString;
+            tb.Foreground = System.Windows.Media.Brushes.Black;
+            groupBox.Header = tb;
+            groupBox.BorderThickness = new Thickness(1);
+            groupBox.BorderBrush = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#FFD5DFE5");
+            return true;
+        }
+
+        /// <summary>
+        /// Redraws pm with column 0 of t as time (hours) and column 1 as flow (cfs), titled title,
+        /// with the given peak and volume written under the curve. Blank cells are skipped; text
+        /// cells such as "1,234.50" convert like numbers.
+        /// </summary>
+        public void HydrographPlotMethod(PlotModel pm, DataTable t, double peak, double volume, string title)
+        {
+            pm.Series.Clear();
+            pm.Axes.Clear();
+            pm.Annotations.Clear();
+            pm.Title = title;
+            pm.IsLegendVisible = false;
+            pm.Axes.Add(new LinearAxis { Position = AxisPosition.Bottom, Title = "Time (hrs)" });
+            pm.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Title = "Flow (cfs)" });
+
+            LineSeries hydrograph = new LineSeries { StrokeThickness = 1, MarkerSize = 2, Title = title };
+            foreach (DataRow row in t.Rows)
+            {
+                if (row[0] != DBNull.Value && row[1] != DBNull.Value)
+                    hydrograph.Points.Add(new DataPoint(Convert.ToDouble(row[0]), Convert.ToDouble(row[1])));
+            }
+            pm.Series.Add(hydrograph);
+            pm.Annotations.Add(PeakVolumeText(peak, volume));
+            pm.InvalidatePlot(true);
+        }
+
+        /// <summary>
+        /// Redraws FinalHydrographPlot: the hydrograph from columns timeCol and flowCol of t, titled
+        /// with h's name, and the storm's rainfall hanging from an inverted right axis. Rainfall is
+        /// drawn as steps: the increment in column 3 of hyetograph row i + 1 spans the times of rows
+        /// i and i + 1.
+        /// </summary>
+        public void FinalHydrographandHyetographPlot(DataTable t, int timeCol, int flowCol, HydrographClass h, DataTable hyetograph, double peak, double volume)
+        {
+            FinalHydrographPlot.Series.Clear();
+            FinalHydrographPlot.Axes.Clear();
+            FinalHydrographPlot.Annotations.Clear();
+            FinalHydrographPlot.Title = h.Name;
+            FinalHydrographPlot.IsLegendVisible = true;
+            FinalHydrographPlot.LegendPosition = LegendPosition.LeftTop;
+            FinalHydrographPlot.Axes.Add(new LinearAxis { Key = "Bottom", Position = AxisPosition.Bottom, Title = "Time (hrs)" });
+            FinalHydrographPlot.Axes.Add(new LinearAxis { Key = "Left", MaximumPadding = 0.5, Position = AxisPosition.Left, Title = "Flow (cfs)" });
+            FinalHydrographPlot.Axes.Add(new LinearAxis { Key = "Right", MaximumPadding = 3, StartPosition = 1, EndPosition = 0, Position = AxisPosition.Right, Title = "Rainfall (in)" });
+
+            LineSeries hydrograph = new LineSeries { StrokeThickness = 1, MarkerSize = 2, Title = "Hydrograph", XAxisKey = "Bottom", YAxisKey = "Left" };
+            LineSeries rain = new LineSeries { StrokeThickness = 1, MarkerSize = 2, Title = "Rainfall", XAxisKey = "Bottom", YAxisKey = "Right" };
+            AreaSeries rainArea = new AreaSeries { XAxisKey = "Bottom", YAxisKey = "Right" };
+            foreach (DataRow row in t.Rows)
+            {
+                if (row[timeCol] != DBNull.Value && row[flowCol] != DBNull.Value)
+                    hydrograph.Points.Add(new DataPoint(Convert.ToDouble(row[timeCol]), Convert.ToDouble(row[flowCol])));
+            }
+            for (int i = 0; i < hyetograph.Rows.Count - 1; i++)
+            {
+                double increment = Convert.ToDouble(hyetograph.Rows[i + 1][3]);
+                foreach (int r in new[] { i, i + 1 })
+                {
+                    rain.Points.Add(new DataPoint(Convert.ToDouble(hyetograph.Rows[r][0]), increment));
+                    rainArea.Points.Add(new DataPoint(Convert.ToDouble(hyetograph.Rows[r][0]), increment));
+                }
+            }
+            FinalHydrographPlot.Series.Add(hydrograph);
+            FinalHydrographPlot.Series.Add(rainArea);
+            FinalHydrographPlot.Series.Add(rain);
+            FinalHydrographPlot.Annotations.Add(PeakVolumeText(peak, volume));
+            FinalHydrographPlot.InvalidatePlot(true);
+        }
+
+        /// <summary>
+        /// "#,###.##" prints nothing for a zero value.
+        /// </summary>
+        private static CustomTextAnnotation PeakVolumeText(double peak, double volume)
+        {
+            return new CustomTextAnnotation
+            {
+                Text = string.Format("Peak Discharge = {0:#,###.##} cfs", peak) + ", " + string.Format("Volume = {0:#,###.##} cubic feet", volume),
+                X = 10,
+                Y = 15,
+                Font = "Calibri",
+                FontSize = 12,
+                TextColor = OxyColors.Black
+            };
+        }
+
+        /// <summary>
+        /// Text at fixed screen pixels: X from the left edge, Y up from the bottom edge of the plot.
+        /// </summary>
+        public class CustomTextAnnotation : Annotation
+        {
+            public string Text { get; set; }
+            public double X { get; set; }
+            public double Y { get; set; }
+
+            public override void Render(IRenderContext rc)
+            {
+                base.Render(rc);
+                rc.DrawMultilineText(new ScreenPoint(X, PlotModel.Height - Y), Text, TextColor, Font, FontSize, FontWeight, 12.0);
             }
         }
     }

@@ -599,6 +599,16 @@ namespace StormQ2_Dev2
             }
         }
         /// <summary>
+        /// Handles finished cell edits in the user hydrograph grid (the name comes from the storage
+        /// window it was copied from): the entered flows are plotted and published again.
+        /// </summary>
+        private void sfdgvElevationStorage_CurrentCellEndEdit(object sender, CurrentCellEndEditEventArgs e)
+        {
+            SQ2.UserProject.GHValue.ChangesMade = true;
+            Compute();
+        }
+
+        /// <summary>
         /// Clears both plots and the NRCS grids, so invalid input leaves no earlier result visible.
         /// </summary>
         public void BadData_NRCS()

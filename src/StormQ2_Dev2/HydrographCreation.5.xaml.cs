@@ -314,5 +314,30 @@ namespace StormQ2_Dev2
             // Recompute after each finished cell edit so the results follow the input table.
             ComputeTR55();
         }
+
+        /// <summary>
+        /// Delete removes the subarea on the current row and recomputes; Insert puts a blank row
+        /// above it. InputrowIndex counts the header as row 0, so the record is InputrowIndex - 1.
+        /// Failures, such as no activated cell, are swallowed.
+        /// </summary>
+        private void sfdgvInputTR55_KeyDown(object sender, KeyEventArgs e)
+        {
+            try
+            {
+                System.Data.DataTable areas = SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].UserInputTR55;
+                if (e.Key == Key.Delete)
+                {
+                    areas.Rows.RemoveAt(InputrowIndex - 1);
+                    ComputeTR55();
+                }
+                if (e.Key == Key.Insert)
+                {
+                    areas.Rows.InsertAt(areas.NewRow(), InputrowIndex - 1);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
     }
 }

@@ -12,8 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.IO.Compression;
-using StormQ2_Dev2.Reference;
-using XSD;
 using System.Windows.Media.Converters;
 using System.Windows.Media.Imaging;
 
@@ -586,6 +584,127 @@ namespace StormQ2_Dev2
             {
             }
           
+        }
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            // Hands focus back to the owner window when this one closes.
+            if (Owner != null)
+                Owner.Activate();
+        }
+
+        /// <summary>
+        /// The travel-time, CN and C lists may have changed while the window was inactive. Null is
+        /// set first so that assigning the same collection again refreshes the pick list.
+        /// </summary>
+        private void Window_Activated(object sender, EventArgs e)
+        {
+            scb_TimeofConcentration_NRCS.MyItemsSource = null;
+            scb_TimeofConcentration_Rational.MyItemsSource = null;
+            scb_TimeofConcentration_RationalUH.MyItemsSource = null;
+            scb_NRCSCNs.MyItemsSource = null;
+            scb_RationalCs.MyItemsSource = null;
+
+            scb_TimeofConcentration_NRCS.MyItemsSource = SQ2.UserProject.ListofTravelTimes;
+            scb_TimeofConcentration_Rational.MyItemsSource = SQ2.UserProject.ListofTravelTimes;
+            scb_TimeofConcentration_RationalUH.MyItemsSource = SQ2.UserProject.ListofTravelTimes;
+            scb_NRCSCNs.MyItemsSource = SQ2.UserProject.CNEntries;
+            scb_RationalCs.MyItemsSource = SQ2.UserProject.CEntries;
+        }
+
+        private void Move_Up_Button_Click(object sender, RoutedEventArgs e)
+        {
+            int currentIndex = listvHydrographs.SelectedIndex;
+            if (currentIndex > 0)
+            {
+                HydrographClass currentHydrograph = SQ2.UserProject.ListofHydrographs[currentIndex];
+                SQ2.UserProject.ListofHydrographs.RemoveAt(currentIndex);
+                SQ2.UserProject.ListofHydrographs.Insert(currentIndex - 1, currentHydrograph);
+                listvHydrographs.SelectedIndex = currentIndex - 1;
+            }
+        }
+
+        private void Move_Down_Button_Click(object sender, RoutedEventArgs e)
+        {
+            int currentIndex = listvHydrographs.SelectedIndex;
+            if (currentIndex > -1 && (currentIndex + 1) < SQ2.UserProject.ListofHydrographs.Count)
+            {
+                HydrographClass currentHydrograph = SQ2.UserProject.ListofHydrographs[currentIndex];
+                SQ2.UserProject.ListofHydrographs.RemoveAt(currentIndex);
+                SQ2.UserProject.ListofHydrographs.Insert(currentIndex + 1, currentHydrograph);
+                listvHydrographs.SelectedIndex = currentIndex + 1;
+            }
+        }
+
+        /// <summary>
+        /// The copy takes fresh global indexes, handed out as the Add handler and the year
+        /// checkboxes do, so its results do not overwrite the original's global hydrographs.
+        /// </summary>
+        private void btnCopy_Button_Click(object sender, RoutedEventArgs e)
+        {
+            if (listvHydrographs.SelectedIndex > -1)
+            {
+                HydrographClass copy = SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Copy();
+                copy.Name = copy.Name + "-Copy";
+                GlobalHydrographValues gh = SQ2.UserProject.GHValue;
+                if (copy.Type != "TR-55")
+                {
+                    copy.GlobalHydrographIndex = ++gh.MasterGlobalHydrographIndex;
+                }
+                else
+                {
+                    if (copy.OneYChecked) copy.GlobalHydrographIndex1Year = ++gh.MasterGlobalHydrographIndex;
+                    if (copy.TwoYChecked) copy.GlobalHydrographIndex2Year = ++gh.MasterGlobalHydrographIndex;
+                    if (copy.FiveYChecked) copy.GlobalHydrographIndex5Year = ++gh.MasterGlobalHydrographIndex;
+                    if (copy.TenYChecked) copy.GlobalHydrographIndex10Year = ++gh.MasterGlobalHydrographIndex;
+                    if (copy.TwentyFiveYChecked) copy.GlobalHydrographIndex25Year = ++gh.MasterGlobalHydrographIndex;
+                    if (copy.FiftyYChecked) copy.GlobalHydrographIndex50Year = ++gh.MasterGlobalHydrographIndex;
+                    if (copy.OneHundredYChecked) copy.GlobalHydrographIndex100Year = ++gh.MasterGlobalHydrographIndex;
+                }
+                SQ2.UserProject.ListofHydrographs.Add(copy);
+                listvHydrographs.SelectedItem = copy;
+            }
+        }
+
+        /// <summary>
+        /// A double-click on a county's A or B cell copies that return period's a and b into the
+        /// selected hydrograph (for example A10Y and B10Y), then recomputes.
+        /// </summary>
+        private void dgabCoefficientGrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            try
+            {
+                Syncfusion.UI.Xaml.Grid.GridCellInfo cellInfo = dgabCoefficientGrid.GetSelectedCells()[0];
+                string columnName = ((Syncfusion.UI.Xaml.Grid.GridColumnBase)dgabCoefficientGrid.CurrentCellInfo.Column).MappingName;
+                if (listvHydrographs.SelectedIndex > -1 && (columnName.StartsWith("A") || columnName.StartsWith("B")))
+                {
+                    var itempropertyProvider = dgabCoefficientGrid.View.GetPropertyAccessProvider();
+                    string period = columnName.Substring(1);
+                    HydrographClass hydrograph = SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex];
+                    hydrograph.aCoefficient = itempropertyProvider.GetValue(cellInfo.RowData, "A" + period).ToString();
+                    hydrograph.bCoefficient = itempropertyProvider.GetValue(cellInfo.RowData, "B" + period).ToString();
+                    SQ2.UserProject.GHValue.ChangesMade = true;
+                    Compute();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void Event_SourceUpdated(object sender, System.Windows.Data.DataTransferEventArgs e)
+        {
+            SQ2.UserProject.GHValue.ChangesMade = true;
+            Compute();
+        }
+
+        /// <summary>
+        /// Only digits and one '.' may be typed into the numeric boxes.
+        /// </summary>
+        private void PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            string totaltext = sender is TextBox ? ((TextBox)sender).Text : "";
+            e.Handled = (totaltext.Split('.').Length == 2 && e.Text == ".") || System.Text.RegularExpressions.Regex.IsMatch(e.Text, "[^0-9.]+");
         }
     }
 }
