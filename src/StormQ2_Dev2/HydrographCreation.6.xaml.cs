@@ -7,7 +7,9 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using static StormQ2_Dev2.Settings;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using UIElement = System.Windows.UIElement;
 
 namespace StormQ2_Dev2
 {
@@ -41,19 +43,6 @@ namespace StormQ2_Dev2
             "S062_txtble_TableStormDistribution_TR5525_Ctrl", "S062_txtble_TableStormDistribution_TR5550_Ctrl", "S062_txtble_TableStormDistribution_TR55100_Ctrl",
             "S066_txtTR55Growth", "S067_valueHydrographStartTime_TR55"
         };
-        public Hydrograph _hydrographDisplayNRCSCurvilinear;
-        public RuntimeParameterSetsNRCSCurvilinear _runtimeNRCSCurvilinear;
-        public Hydrograph _hydrographDisplayEmpiricalDeconvolution;
-        public RuntimeParametersEmpiricalDeconvolution _runtimeDeconvolution;
-        public Hydrograph _hydrographDisplayModified;
-        public RuntimeParameterSetsModifiedRational _runtimeModified;
-        public Hydrograph _hydrographDisplayRational;
-        public RuntimeParameterSetsRational _runtimeRational;
-        public StormEvents _StormEvents;
-        public Hydrograph _hydrographDisplay24UserInput;
-        public RuntimeParametersUserInput _runtimeUserInput;
-        public Hydrograph _hydrographDisplayTR55;
-        public RuntimeParameterSetsTR55 _runtimeTR55;
         public MainWindow mainwindow;
 
         /// <summary>
@@ -278,15 +267,17 @@ namespace StormQ2_Dev2
 
             // hydrograph list
             grpHydrographs = new GroupBox();
-            listvHydrographs = new ListBox();
+            listvHydrographs = new ListBox { DisplayMemberPath = "Name" };
             listvHydrographs.SelectionChanged += listvHydrographs_SelectionChanged;
+            // Every input below binds to the selected hydrograph through this DataContext.
+            SetBinding(DataContextProperty, new Binding("SelectedItem") { Source = listvHydrographs });
             mnu_NRCSCurvilinear = NewAddMenuItem("mnu_NRCSCurvilinear", "NRCS Curvilinear");
             mnu_NRCSTriangular = NewAddMenuItem("mnu_NRCSTriangular", "NRCS Triangular");
-            mnu_RationalUH = NewAddMenuItem("mnu_RationalUH", "Rational UH");
+            mnu_RationalUH = NewAddMenuItem("mnu_RationalUH", "Triangular/Trapezoidal UH");
             mnu_TR55Tabular = NewAddMenuItem("mnu_TR55Tabular", "TR-55 Tabular");
-            mnu_ModifiedRational = NewAddMenuItem("mnu_ModifiedRational", "Modified Rational");
+            mnu_ModifiedRational = NewAddMenuItem("mnu_ModifiedRational", "Modified Rational (VA)");
             mnu_Snyder = NewAddMenuItem("mnu_Snyder", "Snyder");
-            mnu_Deconvolution = NewAddMenuItem("mnu_Deconvolution", "Deconvolution");
+            mnu_Deconvolution = NewAddMenuItem("mnu_Deconvolution", "Empirical (Deconvolution)");
             mnu_UserInput = NewAddMenuItem("mnu_UserInput", "User Input");
             var menuAdd = new MenuItem { Header = "Add" };
             menuAdd.Items.Add(mnu_NRCSCurvilinear);
@@ -312,68 +303,70 @@ namespace StormQ2_Dev2
             // NRCS curvilinear
             grpNRCSCurvilinearGeneration = new GroupBox();
             lblArea = new TextBox();
-            valueArea = NumericInput(new TextBox());
+            valueArea = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea");
             unitsArea = new TextBox();
             lblTimeofConcentration = new TextBox();
-            scb_TimeofConcentration_NRCS = new SuperComboBox();
+            scb_TimeofConcentration_NRCS = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "TimeofConcentration"));
             unitsTimeofConcentration = new TextBox();
             lblUHShapeConstant = new TextBox();
-            valueShapeFactor = NumericInput(new TextBox());
+            valueShapeFactor = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "ShapeFactor");
             grpNRCSCurvilinearGeneration.Content = Stack(lblArea, valueArea, unitsArea, lblTimeofConcentration,
                 scb_TimeofConcentration_NRCS, unitsTimeofConcentration, lblUHShapeConstant, valueShapeFactor);
 
             grpNRCSCurvilinearConvolution = new GroupBox();
             lblStormDistribution = new TextBox();
-            comboStormDistribution = SourceTracked(new ComboBox());
+            comboStormDistribution = SourceTracked(Pick(new ComboBox(), "DistributionName", "RainfallDistributionName"));
             lblCurveNumber = new TextBox();
-            scb_NRCSCNs = new SuperComboBox();
+            scb_NRCSCNs = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "CurveNumber"));
             grpNRCSCurvilinearConvolution.Content = Stack(lblStormDistribution, comboStormDistribution, lblCurveNumber, scb_NRCSCNs);
 
             // empirical
             grpEmpiricalDeconvolution = new GroupBox();
             lblMeasuredHydrograph = new TextBox();
-            comboMeasuredHydrograph = SourceTracked(new ComboBox());
+            comboMeasuredHydrograph = SourceTracked(Pick(new ComboBox(), "HydrographName", "MeasuredHydrograph"));
             lblBaseFlowHydrograph = new TextBox();
-            comboBaseFlowHydrograph = SourceTracked(new ComboBox());
-            grpEmpiricalDeconvolution.Content = Stack(NumericInput(new TextBox()), lblMeasuredHydrograph, comboMeasuredHydrograph,
+            comboBaseFlowHydrograph = SourceTracked(Pick(new ComboBox(), "HydrographName", "BaseFlowHydrograph"));
+            grpEmpiricalDeconvolution.Content = Stack(Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"), lblMeasuredHydrograph, comboMeasuredHydrograph,
                 lblBaseFlowHydrograph, comboBaseFlowHydrograph);
 
             grpEmpiricalConvolution = new GroupBox();
-            comboEmpiricalStormDistribution = SourceTracked(new ComboBox());
+            comboEmpiricalStormDistribution = SourceTracked(Pick(new ComboBox(), "DistributionName", "RainfallDistributionName"));
             grpEmpiricalConvolution.Content = Stack(comboEmpiricalStormDistribution);
 
             // user input
             grpUserInput = new GroupBox();
             lblHydrographDuration = new TextBox();
-            valueHydrographDuration = NumericInput(new TextBox());
+            valueHydrographDuration = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "UserInputHydrographStormDuration");
             unitsHydrographDuration = new TextBox();
             lblHydrographTimeStep = new TextBox();
-            valueHydrographTimeStep = NumericInput(new TextBox());
+            valueHydrographTimeStep = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "UserInputHydrographTimeStep");
             unitsHydrographTimeStep = new TextBox();
             tb_label_HydrographStartTime = new TextBox();
-            dp_input_HydrographStartTime = SourceTracked(new Xceed.Wpf.Toolkit.DateTimePicker());
+            dp_input_HydrographStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
             grpUserInput.Content = Stack(lblHydrographDuration, valueHydrographDuration, unitsHydrographDuration,
                 lblHydrographTimeStep, valueHydrographTimeStep, unitsHydrographTimeStep,
                 tb_label_HydrographStartTime, dp_input_HydrographStartTime);
 
             // Snyder
             grpSnyderInput = new GroupBox();
-            grpSnyderInput.Content = Stack(NumericInput(new TextBox()), NumericInput(new TextBox()), NumericInput(new TextBox()),
-                NumericInput(new TextBox()), NumericInput(new TextBox()));
+            grpSnyderInput.Content = Stack(Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"),
+                Bound(NumericInput(new TextBox()), TextBox.TextProperty, "WatershedLength"),
+                Bound(NumericInput(new TextBox()), TextBox.TextProperty, "CentroidLength"),
+                Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Cp"), Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Ct"));
 
             grpSnyderConvolution = new GroupBox();
-            comboSnyderStormDistribution = SourceTracked(new ComboBox());
+            comboSnyderStormDistribution = SourceTracked(Pick(new ComboBox(), "DistributionName", "RainfallDistributionName"));
             grpSnyderConvolution.Content = Stack(comboSnyderStormDistribution);
 
             // rational unit hydrograph
             grpRationalUH = new GroupBox();
-            scb_TimeofConcentration_RationalUH = new SuperComboBox();
-            tb_input_RationalHydrographStartTime = SourceTracked(new Xceed.Wpf.Toolkit.DateTimePicker());
-            grpRationalUH.Content = Stack(NumericInput(new TextBox()), scb_TimeofConcentration_RationalUH,
-                NumericInput(new TextBox()), tb_input_RationalHydrographStartTime);
+            scb_TimeofConcentration_RationalUH = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "TimeofConcentration"));
+            tb_input_RationalHydrographStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
+            grpRationalUH.Content = Stack(Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"), scb_TimeofConcentration_RationalUH,
+                Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Duration"), tb_input_RationalHydrographStartTime);
 
             grpRationalConvolution = new GroupBox();
-            comboRationalUHStormDistribution = SourceTracked(new ComboBox());
+            comboRationalUHStormDistribution = SourceTracked(Pick(new ComboBox(), "DistributionName", "RainfallDistributionName"));
             grpRationalConvolution.Content = Stack(comboRationalUHStormDistribution);
 
             // modified rational
@@ -381,23 +374,23 @@ namespace StormQ2_Dev2
             txtInputGrid = new Grid();
             txtInputColumn = new ColumnDefinition();
             txtInputGrid.ColumnDefinitions.Add(txtInputColumn);
-            scb_RationalCs = new SuperComboBox();
-            scb_TimeofConcentration_Rational = new SuperComboBox();
-            tb_input_Intensity = NumericInput(new TextBox());
-            tb_input_DrainageArea = NumericInput(new TextBox());
-            tb_input_Duration = NumericInput(new TextBox());
-            tb_input_TimeStep = NumericInput(new TextBox());
-            DpStartTime = SourceTracked(new Xceed.Wpf.Toolkit.DateTimePicker());
-            chkCriticalStorm = new CheckBox();
+            scb_RationalCs = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "RationalCCoefficient"));
+            scb_TimeofConcentration_Rational = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "TimeofConcentration"));
+            tb_input_Intensity = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Intensity");
+            tb_input_DrainageArea = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea");
+            tb_input_Duration = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Duration");
+            tb_input_TimeStep = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TimeStep");
+            DpStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
+            chkCriticalStorm = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "CoefficientsChecked"));
             chkCriticalStorm.Checked += chkCriticalStorm_Checked;
             chkCriticalStorm.Unchecked += chkCriticalStorm_Unchecked;
-            grpABInput = new GroupBox();
-            tb_input_a = NumericInput(new TextBox());
-            tb_input_b = NumericInput(new TextBox());
-            tb_input_MaxDischarge = NumericInput(new TextBox());
-            tb_input_CritDuration = new TextBox();
-            tb_input_CritIntensity = new TextBox();
-            tb_input_RequiredVolume = new TextBox();
+            grpABInput = new GroupBox { Visibility = Visibility.Collapsed };
+            tb_input_a = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "aCoefficient");
+            tb_input_b = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "bCoefficient");
+            tb_input_MaxDischarge = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "AllowableOutflow");
+            tb_input_CritDuration = Bound(new TextBox(), TextBox.TextProperty, "CriticalStormDuration");
+            tb_input_CritIntensity = Bound(new TextBox(), TextBox.TextProperty, "CriticalStormIntensity");
+            tb_input_RequiredVolume = Bound(new TextBox(), TextBox.TextProperty, "RequiredVolume");
             grpABInput.Content = Stack(tb_input_a, tb_input_b, tb_input_MaxDischarge, tb_input_CritDuration,
                 tb_input_CritIntensity, tb_input_RequiredVolume);
             txtInputGrid.Children.Add(Stack(scb_RationalCs, scb_TimeofConcentration_Rational, tb_input_Intensity,
@@ -406,45 +399,45 @@ namespace StormQ2_Dev2
 
             // TR-55
             grpTR55 = new GroupBox();
-            chkTR551Year = SourceTracked(new CheckBox());
+            chkTR551Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "OneYChecked"));
             chkTR551Year.Checked += OneY_CheckBox_Checked;
             chkTR551Year.Unchecked += OneY_Checkbox_UnChecked;
-            chkTR552Year = SourceTracked(new CheckBox());
+            chkTR552Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "TwoYChecked"));
             chkTR552Year.Checked += TwoY_CheckBox_Checked;
             chkTR552Year.Unchecked += TwoY_Checkbox_UnChecked;
-            chkTR555Year = SourceTracked(new CheckBox());
+            chkTR555Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "FiveYChecked"));
             chkTR555Year.Checked += FiveY_CheckBox_Checked;
             chkTR555Year.Unchecked += FiveY_Checkbox_UnChecked;
-            chkTR5510Year = SourceTracked(new CheckBox());
+            chkTR5510Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "TenYChecked"));
             chkTR5510Year.Checked += TenY_CheckBox_Checked;
             chkTR5510Year.Unchecked += TenY_Checkbox_UnChecked;
-            chkTR5525Year = SourceTracked(new CheckBox());
+            chkTR5525Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "TwentyFiveYChecked"));
             chkTR5525Year.Checked += TwentyFiveY_CheckBox_Checked;
             chkTR5525Year.Unchecked += TwentyFiveY_Checkbox_UnChecked;
-            chkTR5550Year = SourceTracked(new CheckBox());
+            chkTR5550Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "FiftyYChecked"));
             chkTR5550Year.Checked += FiftyY_CheckBox_Checked;
             chkTR5550Year.Unchecked += FiftyY_Checkbox_UnChecked;
-            chkTR55100Year = SourceTracked(new CheckBox());
+            chkTR55100Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "OneHundredYChecked"));
             chkTR55100Year.Checked += OneHundredY_CheckBox_Checked;
             chkTR55100Year.Unchecked += OneHundredY_Checkbox_UnChecked;
             tb_label_TR55HydrographStartTime = new TextBox();
-            dp_input_TR55HydrographStartTime = SourceTracked(new Xceed.Wpf.Toolkit.DateTimePicker());
+            dp_input_TR55HydrographStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
             grpTR55.Content = Stack(
-                chkTR551Year, NumericInput(new TextBox()),
-                chkTR552Year, NumericInput(new TextBox()),
-                chkTR555Year, NumericInput(new TextBox()),
-                chkTR5510Year, NumericInput(new TextBox()),
-                chkTR5525Year, NumericInput(new TextBox()),
-                chkTR5550Year, NumericInput(new TextBox()),
-                chkTR55100Year, NumericInput(new TextBox()),
-                SourceTracked(new ComboBox()),
+                chkTR551Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "OneYearTR55"),
+                chkTR552Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TwoYearTR55"),
+                chkTR555Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "FiveYearTR55"),
+                chkTR5510Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TenYearTR55"),
+                chkTR5525Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TwentyFiveYearTR55"),
+                chkTR5550Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "FiftyYearTR55"),
+                chkTR55100Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "OneHundredYearTR55"),
+                SourceTracked(Bound(new ComboBox { ItemsSource = new[] { "Type I", "Type IA", "Type II", "Type III" } }, Selector.SelectedItemProperty, "DistributionTypeTR55")),
                 tb_label_TR55HydrographStartTime, dp_input_TR55HydrographStartTime);
 
             // plots
             grpHydrographPlots = new GroupBox();
             tabHydrographs = new TabControl();
-            HydrographPlotview1 = new OxyPlot.Wpf.PlotView();
-            HydrographPlotview2 = new OxyPlot.Wpf.PlotView();
+            HydrographPlotview1 = new OxyPlot.Wpf.PlotView { Model = FinalHydrographPlot };
+            HydrographPlotview2 = new OxyPlot.Wpf.PlotView { Model = UnitHydrographPlot };
             tabUnitHydrograph = Tab("Unit Hydrograph", HydrographPlotview2);
             tabHydrographs.Items.Add(Tab("Hydrograph", HydrographPlotview1));
             tabHydrographs.Items.Add(tabUnitHydrograph);
@@ -452,13 +445,13 @@ namespace StormQ2_Dev2
 
             grpHydrographPlotsTR55 = new GroupBox();
             tabHydrographsTR55 = new TabControl();
-            HydrographPlotviewTR551 = new OxyPlot.Wpf.PlotView();
-            HydrographPlotviewTR552 = new OxyPlot.Wpf.PlotView();
-            HydrographPlotviewTR555 = new OxyPlot.Wpf.PlotView();
-            HydrographPlotviewTR5510 = new OxyPlot.Wpf.PlotView();
-            HydrographPlotviewTR5525 = new OxyPlot.Wpf.PlotView();
-            HydrographPlotviewTR5550 = new OxyPlot.Wpf.PlotView();
-            HydrographPlotviewTR55100 = new OxyPlot.Wpf.PlotView();
+            HydrographPlotviewTR551 = new OxyPlot.Wpf.PlotView { Model = FinalHydrographPlot1Y };
+            HydrographPlotviewTR552 = new OxyPlot.Wpf.PlotView { Model = FinalHydrographPlot2Y };
+            HydrographPlotviewTR555 = new OxyPlot.Wpf.PlotView { Model = FinalHydrographPlot5Y };
+            HydrographPlotviewTR5510 = new OxyPlot.Wpf.PlotView { Model = FinalHydrographPlot10Y };
+            HydrographPlotviewTR5525 = new OxyPlot.Wpf.PlotView { Model = FinalHydrographPlot25Y };
+            HydrographPlotviewTR5550 = new OxyPlot.Wpf.PlotView { Model = FinalHydrographPlot50Y };
+            HydrographPlotviewTR55100 = new OxyPlot.Wpf.PlotView { Model = FinalHydrographPlot100Y };
             AddReturnPeriodTabs(tabHydrographsTR55, HydrographPlotviewTR551, HydrographPlotviewTR552, HydrographPlotviewTR555,
                 HydrographPlotviewTR5510, HydrographPlotviewTR5525, HydrographPlotviewTR5550, HydrographPlotviewTR55100);
             grpHydrographPlotsTR55.Content = tabHydrographsTR55;
@@ -504,23 +497,23 @@ namespace StormQ2_Dev2
             grpRationalUHTables.Content = rationalUHTabs;
 
             grpHydrographUserInput = new GroupBox();
-            dgvUserHydrograph = new SfDataGrid();
+            dgvUserHydrograph = new SfDataGrid { AllowEditing = true };
             dgvUserHydrograph.CurrentCellEndEdit += sfdgvElevationStorage_CurrentCellEndEdit;
             grpHydrographUserInput.Content = dgvUserHydrograph;
 
             // TR-55 areas, summaries and ordinates
             grpTR55AreaInput = new GroupBox();
             TR55Tabs = new TabControl();
-            sfdgvInputTR55Area = new SfDataGrid();
+            sfdgvInputTR55Area = new SfDataGrid { AllowEditing = true, AllowDeleting = true, AddNewRowPosition = AddNewRowPosition.Bottom };
             sfdgvInputTR55Area.CurrentCellActivated += sfdgvInputTR55_CurrentCellActivated;
             sfdgvInputTR55Area.CurrentCellEndEdit += sfdgvInputTR55_CurrentCellEndEdit;
             sfdgvInputTR55Area.RecordDeleted += sfdgvInputTR55_RecordDeleted;
             sfdgvInputTR55Area.MouseDoubleClick += sfdgvInputTR55_MouseDoubleClick;
             sfdgvInputTR55Area.KeyDown += sfdgvInputTR55_KeyDown;
-            colArea = new GridNumericColumn();
-            colCN = new GridNumericColumn();
-            TC = new GridNumericColumn();
-            TT = new GridNumericColumn();
+            colArea = new GridNumericColumn { MappingName = "Area" };
+            colCN = new GridNumericColumn { MappingName = "CN" };
+            TC = new GridNumericColumn { MappingName = "TC" };
+            TT = new GridNumericColumn { MappingName = "TT" };
             sfdgvInputTR55Area.Columns.Add(colArea);
             sfdgvInputTR55Area.Columns.Add(colCN);
             sfdgvInputTR55Area.Columns.Add(TC);
@@ -573,13 +566,15 @@ namespace StormQ2_Dev2
             buttonZoomIn.Click += buttomZoomIn_clicked;
             buttonZoomOut = new Button { Content = "-" };
             buttonZoomOut.Click += buttonZoomOut_clicked;
-            tb_Longitude = new TextBox();
+            tb_Longitude = Bound(new TextBox(), TextBox.TextProperty, "Longitude");
             tb_Vertical = new TextBox();
-            tb_Latitude = new TextBox();
+            tb_Latitude = Bound(new TextBox(), TextBox.TextProperty, "Latitude");
             label_Find_Address = new TextBox();
-            txt_address = new TextBox();
+            txt_address = Bound(new TextBox(), TextBox.TextProperty, "Address");
             txt_address.KeyDown += txt_address_KeyDown;
             dgNOAAData = new System.Windows.Controls.DataGrid();
+            // The NOAA table is handed to the grid as its DataContext.
+            dgNOAAData.SetBinding(ItemsControl.ItemsSourceProperty, new Binding());
             dgNOAAData.MouseDoubleClick += dgNOAAData_MouseDoubleClick;
             tbItemLocationMap = Tab("Location Map", Stack(myMap, satelliteCheckBox, buttonZoomIn, buttonZoomOut,
                 tb_Longitude, tb_Vertical, tb_Latitude, label_Find_Address, txt_address, dgNOAAData));
@@ -635,6 +630,8 @@ namespace StormQ2_Dev2
         private SfDataGrid NewOrdinateGrid()
         {
             var grid = new SfDataGrid();
+            // The column handler groups the time columns under this row's stacked column.
+            grid.StackedHeaderRows.Add(new StackedHeaderRow { StackedColumns = { new StackedColumn() } });
             grid.AutoGeneratingColumn += DgTR551YearOrdinates_AutoGeneratingColumn;
             return grid;
         }
@@ -647,6 +644,27 @@ namespace StormQ2_Dev2
         {
             element.SourceUpdated += Event_SourceUpdated;
             return element;
+        }
+
+        /// <summary>
+        /// Binds the control's property to the named property of the selected hydrograph (the
+        /// window's DataContext). NotifyOnSourceUpdated lets SourceTracked controls recompute.
+        /// </summary>
+        private static T Bound<T>(T element, DependencyProperty property, string path) where T : FrameworkElement
+        {
+            element.SetBinding(property, new Binding(path) { NotifyOnSourceUpdated = true });
+            return element;
+        }
+
+        /// <summary>
+        /// A pick list whose items are shown and stored by their name (DistributionName or
+        /// HydrographName); the stored name preselects the item.
+        /// </summary>
+        private static ComboBox Pick(ComboBox combo, string namePath, string path)
+        {
+            combo.DisplayMemberPath = namePath;
+            combo.SelectedValuePath = namePath;
+            return Bound(combo, Selector.SelectedValueProperty, path);
         }
 
         /// <summary>
