@@ -445,10 +445,10 @@ namespace StormQ2_Dev2
                                 // S 2.5 in, Ia 0.5 in gives 1.5² / 4.0 = 0.5625 in.
                                 Qr = Math.Pow(ar - eIa, 2) / (ar - eIa + S);
 
-                                // Rainfall below QS yields a zero increment. The accumulated
-                                // runoff is still stored as computed.
+                                // Rainfall below QS yields no runoff, accumulated or incremental.
                                 if (ar < QS)
                                 {
+                                    Qr = 0;
                                     RR = 0;
                                 }
                                 else
@@ -475,6 +475,7 @@ namespace StormQ2_Dev2
 
                                 if (ar < QS)
                                 {
+                                    Qr = 0;
                                     RR = 0;
                                 }
                                 else
@@ -585,7 +586,7 @@ namespace StormQ2_Dev2
                         {
                             for (int j = 0; j < TabulatedRainfallDistribution.Rows.Count; j++)
                             {
-                                computeordinates.Rows[i - TabulatedRainfallDistribution.Rows.Count + j][0] = TabulatedRainfallDistribution.Rows[j][4];
+                                computeordinates.Rows[i - TabulatedRainfallDistribution.Rows.Count + 1 + j][0] = TabulatedRainfallDistribution.Rows[j][4];
                             }
                         }
 

@@ -215,11 +215,11 @@ namespace StormQ2_Dev2
                             {
                                 P = (double)SQ2.UserProject.RainfallDistributions[comboStormDistribution.SelectedIndex].HyetographGenerationTable.Rows[j][2];
                                 Pe = Math.Pow((P - Ia), 2) / (P - Ia + S);
-                                // Below the threshold no runoff increment is recorded. The squared
-                                // term in Pe would otherwise give a positive value even when P is
-                                // under Ia.
+                                // Below the threshold there is no runoff. The squared term in Pe
+                                // would otherwise give a positive value even when P is under Ia.
                                 if (P < x1)
                                 {
+                                    Pe = 0;
                                     q = 0;
                                 }
                                 else
@@ -243,6 +243,7 @@ namespace StormQ2_Dev2
                                 Pe = Math.Pow((P - Ia), 2) / (P - Ia + S);
                                 if (P < x1)
                                 {
+                                    Pe = 0;
                                     q = 0;
                                 }
                                 else
@@ -333,7 +334,7 @@ namespace StormQ2_Dev2
                         {
                             for (int j = 0; j < newdt.Rows.Count; j++)
                             {
-                                computed.Rows[(i - newdt.Rows.Count) + j][0] = newdt.Rows[j][4];
+                                computed.Rows[(i - newdt.Rows.Count + 1) + j][0] = newdt.Rows[j][4];
                             }
                         }
 

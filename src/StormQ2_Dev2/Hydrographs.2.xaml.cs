@@ -328,7 +328,10 @@ namespace StormQ2_Dev2
                             // rainfall and Q the accumulated runoff, both in inches.
                             soilmoist3 = (Math.Pow(accprec - Ia, 2) / (accprec - Ia + S));
                             if (accprec < root)
+                            {
+                                soilmoist3 = 0;
                                 soilmoist1 = 0;
+                            }
                             else
                             {
                                 // countoutputcolumn points at the previous step's row, which holds
@@ -348,7 +351,10 @@ namespace StormQ2_Dev2
                 (Double)SQ2.UserProject.RainfallDistributions[comboStormDistribution.SelectedIndex].HyetographGenerationTable.Rows[d + 1][2]);
                             soilmoist3 = Math.Pow(accprec - Ia, 2.0) / (accprec - Ia + S);
                             if (accprec < root)
+                            {
+                                soilmoist3 = 0;
                                 soilmoist1 = 0;
+                            }
                             else
                             {
                                 soilmoist1 = soilmoist3 - Convert.ToDouble(TabulatedRainfall.Rows[(countoutputcolumn)][2]);
@@ -455,10 +461,10 @@ namespace StormQ2_Dev2
                         for (int i2 = 0; i2 < TabulatedRainfall.Rows.Count; i2++)
                         {
                             // Once i passes the rainfall length, the whole reversed list is placed
-                            // so it ends at row i − 1. Rows below it keep what the previous pass
+                            // so it ends at row i. Rows below it keep what the previous pass
                             // wrote there, which is always the null from row 0's reverse column,
                             // so they add nothing.
-                            ComputeOrdinates.Rows[i - TabulatedRainfall.Rows.Count + i2][0] = TabulatedRainfall.Rows[i2][4];
+                            ComputeOrdinates.Rows[i - TabulatedRainfall.Rows.Count + 1 + i2][0] = TabulatedRainfall.Rows[i2][4];
 
                         }
 
