@@ -1043,7 +1043,7 @@ namespace StormQ2_Dev2
             SQ2.UserProject.ManningOverlandEntries = new System.Collections.ObjectModel.ObservableCollection<ManningEntry>();
             SQ2.UserProject.PipeDiameterEntries = new System.Collections.ObjectModel.ObservableCollection<PipeDiameterEntry>();
             SQ2.UserProject.GHValue = new GlobalHydrographValues();
-            SQ2.UserProject.GHValue.MasterGlobalHydrographIndex = 0;
+            SQ2.UserProject.GHValue.MasterGlobalHydrographIndex = 5;
             SQ2.UserProject.ProjectInformation = new ProjectDataClass();
             SQ2.UserProject.ProjectInformation.CompanyName = " ";
             SQ2.UserProject.GHValue.ChangesMade = false;
@@ -2111,6 +2111,7 @@ namespace StormQ2_Dev2
                                 else if (Convert.ToInt32(Dateline2[0]) == 0 && Convert.ToInt32(Dateline2[1]) != 0)
                                 {
                                     OSC.IsTailwaterConditionsChecked = true;
+                                    OSC.IsTailwaterConstant = false;
                                     OSC.IsTailwaterChannel = true;
                                     OSC.ChannelBottomElevation = Dateline2[1];
                                     OSC.BaseWidth = Dateline2[2];
