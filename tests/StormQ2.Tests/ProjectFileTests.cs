@@ -108,5 +108,28 @@ namespace StormQ2.Tests
                 File.Delete(first);
             }
         }
+
+        [Fact]
+        public void FileWithoutGlobalHydrographValuesOpensWithNoneSoOpenRenumbersIt()
+        {
+            // Open treats a project without GHValue as a legacy file and renumbers its hydrographs.
+            string file = Path.GetTempFileName();
+            try
+            {
+                SQ2.UserProject = SampleProject();
+                SQ2.UserProject.GHValue = null;
+                XMLSerilization.WriteToFile(file);
+
+                StormQ2ProjectClass opened = XMLSerilization.ReadFromFile(file);
+
+                Assert.Null(opened.GHValue);
+                Assert.Single(opened.ListofHydrographs);
+                Assert.Single(opened.ListofGlobalHydrographs);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
