@@ -167,10 +167,10 @@ namespace StormQ2_Dev2
             // The design type must match the ComboBoxItem text and the report exactly.
             bool fullFlow = pipe.CircularPipeDesignType == "Pipe Full Flow/Velocity from Diameter";
 
-            if (!IsValid(pipe.Diameter, this.grpInput, "Input Data", "Pipe Diameter", Globals.PipeDiameterInchesMinMax.Min, Globals.PipeDiameterInchesMinMax.Max)
-                || !IsValid(pipe.Mannings, this.grpInput, "Input Data", "Manning's n", Globals.ManningnMinMax.Min, Globals.ManningnMinMax.Max)
-                || !IsValid(pipe.PipeSlope, this.grpInput, "Input Data", "Pipe Slope", Globals.SlopeFtMinMax.Min, Globals.SlopeFtMinMax.Max)
-                || (!fullFlow && !IsValid(pipe.Flow, this.grpInput, "Input Data", "Pipe Flow", Globals.FlowMinMax.Min, Globals.FlowMinMax.Max)))
+            if (!SwaleDesign.IsValid(pipe.Diameter, this.grpInput, "Input Data", "Pipe Diameter", Globals.PipeDiameterInchesMinMax.Min, Globals.PipeDiameterInchesMinMax.Max)
+                || !SwaleDesign.IsValid(pipe.Mannings, this.grpInput, "Input Data", "Manning's n", Globals.ManningnMinMax.Min, Globals.ManningnMinMax.Max)
+                || !SwaleDesign.IsValid(pipe.PipeSlope, this.grpInput, "Input Data", "Pipe Slope", Globals.SlopeFtMinMax.Min, Globals.SlopeFtMinMax.Max)
+                || (!fullFlow && !SwaleDesign.IsValid(pipe.Flow, this.grpInput, "Input Data", "Pipe Flow", Globals.FlowMinMax.Min, Globals.FlowMinMax.Max)))
             {
                 ClearOutputs(pipe, fullFlow);
                 return;
@@ -272,56 +272,6 @@ namespace StormQ2_Dev2
             groupBox.Header = new TextBlock { Text = text, Foreground = Brushes.Red };
             groupBox.BorderThickness = new Thickness(2.0);
             groupBox.BorderBrush = Brushes.Red;
-        }
-
-        /// <summary>
-        /// Checks that a value lies within the given range and marks the group box header accordingly.
-        /// </summary>
-        public static Boolean IsValid(object Expression, GroupBox groupBox, String normalTextString, String caption, Double min, Double max)
-        {
-            // Null, DateTime and non-numeric text fail without touching the header.
-            if (Expression == null || Expression is DateTime)
-            {
-                return false;
-            }
-
-            Double value;
-            Boolean isNumber = Expression is Int16 || Expression is Int32 || Expression is Int64 || Expression is Decimal
-                               || Expression is Single || Expression is Double || Expression is Boolean;
-            if (isNumber)
-            {
-                value = Convert.ToDouble(Expression);
-            }
-            else if (Expression is String)
-            {
-                try
-                {
-                    value = Double.Parse((String)Expression);
-                }
-                catch
-                {
-                    return false;
-                }
-            }
-            else
-            {
-                return false;
-            }
-
-            // Bounds are inclusive, so min and max themselves pass.
-            if (value < min || value > max)
-            {
-                ShowError(groupBox, "Error : " + min.ToString("N3") + " < " + caption + " <= " + max.ToString("N3"));
-                return false;
-            }
-
-            TextBlock header = new TextBlock();
-            header.Text = normalTextString;
-            header.Foreground = Brushes.Black;
-            groupBox.Header = header;
-            groupBox.BorderThickness = new Thickness(1.0);
-            groupBox.BorderBrush = (SolidColorBrush)new BrushConverter().ConvertFrom("#FFD5DFE5");
-            return true;
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)

@@ -10,6 +10,7 @@ using OxyPlot.Wpf;
 using StormQ2_Dev2.Utilities;
 using System.Windows.Controls;
 using System.Linq.Expressions;
+using CustomTextAnnotation = StormQ2_Dev2.MuskingumRouting.CustomTextAnnotation;
 
 namespace StormQ2_Dev2
 {
@@ -719,14 +720,7 @@ namespace StormQ2_Dev2
         /// Straight-line interpolation at x. When x0 equals x1 the mean of y0 and y1 is returned
         /// instead of dividing by zero.
         /// </summary>
-        public static double linear(double x, double x0, double x1, double y0, double y1)
-        {
-            if ((x1 - x0) == 0)
-            {
-                return (y0 + y1) / 2;
-            }
-            return y0 + (x - x0) * (y1 - y0) / (x1 - x0);
-        }
+        public static double linear(double x, double x0, double x1, double y0, double y1) => HydrographGeneration.linear(x, x0, x1, y0, y1);
 
         /// <summary>
         /// One root of a·x² + b·x + c = 0, the + or − square-root branch by pos. A negative
@@ -740,38 +734,11 @@ namespace StormQ2_Dev2
         }
 
         /// <summary>
-        /// Numbers, booleans and strings parsed in the current culture pass when min ≤ value ≤
-        /// max. A range error writes the limits in red into the group header; a pass restores the
-        /// normal header. Null, DateTime, other types and unparsable text return false and leave
-        /// the header as it is.
+        /// MuskingumRouting's range check: min ≤ value ≤ max passes and restores the normal group
+        /// header; a range error writes the limits in red into it.
         /// </summary>
-        public static bool IsValid(object Expression, GroupBox groupBox, string normalTextString, string caption, double min, double max)
-        {
-            TextBlock tb = new TextBlock();
-            double value;
-            if (Expression == null || Expression is DateTime)
-                return false;
-            if (Expression is Int16 || Expression is Int32 || Expression is Int64 || Expression is Decimal || Expression is Single || Expression is Double || Expression is Boolean)
-                value = Convert.ToDouble(Expression);
-            else if (!(Expression is string) || !double.TryParse((string)Expression, out value))
-                return false;
-
-            if (value < min || value > max)
-            {
-                tb.Text = "Error : " + min.ToString("N2") + " < " + caption + " <= " + max.ToString("N2");
-                tb.Foreground = System.Windows.Media.Brushes.Red;
-                groupBox.Header = tb;
-                groupBox.BorderThickness = new Thickness(2);
-                groupBox.BorderBrush = System.Windows.Media.Brushes.Red;
-                return false;
-            }
-            tb.Text = normalTextString;
-            tb.Foreground = System.Windows.Media.Brushes.Black;
-            groupBox.Header = tb;
-            groupBox.BorderThickness = new Thickness(1);
-            groupBox.BorderBrush = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#FFD5DFE5");
-            return true;
-        }
+        public static bool IsValid(object Expression, GroupBox groupBox, string normalTextString, string caption, double min, double max) =>
+            MuskingumRouting.IsValid(Expression, groupBox, normalTextString, caption, min, max);
 
         /// <summary>
         /// Redraws pm with column 0 of t as time (hours) and column 1 as flow (cfs), titled title,
@@ -855,22 +822,6 @@ namespace StormQ2_Dev2
                 FontSize = 12,
                 TextColor = OxyColors.Black
             };
-        }
-
-        /// <summary>
-        /// Text at fixed screen pixels: X from the left edge, Y up from the bottom edge of the plot.
-        /// </summary>
-        public class CustomTextAnnotation : Annotation
-        {
-            public string Text { get; set; }
-            public double X { get; set; }
-            public double Y { get; set; }
-
-            public override void Render(IRenderContext rc)
-            {
-                base.Render(rc);
-                rc.DrawMultilineText(new ScreenPoint(X, PlotModel.Height - Y), Text, TextColor, Font, FontSize, FontWeight, 12.0);
-            }
         }
     }
 }

@@ -16,6 +16,7 @@ using System.Drawing.Drawing2D;
 using MigraDocCore.Rendering;
 using LogicNP.CryptoLicensing;
 using StormQ2_Dev2.Utilities;
+using CustomTextAnnotation = StormQ2_Dev2.MuskingumRouting.CustomTextAnnotation;
 
 namespace StormQ2_Dev2
 {
@@ -798,30 +799,6 @@ namespace StormQ2_Dev2
                 {
                     RoutedHydrographs.SelectedIndex = 0;
                 }
-            }
-        }
-
-        /// <summary>
-        /// Text placed at fixed screen pixels rather than data coordinates, so it stays put when the
-        /// plot is zoomed or panned.
-        /// </summary>
-        public class CustomTextAnnotation : OxyPlot.Annotations.Annotation
-        {
-            public CustomTextAnnotation()
-            {
-            }
-
-            public string Text { get; set; }
-            public double X { get; set; }
-            public double Y { get; set; }
-
-            public override void Render(IRenderContext rc)
-            {
-                base.Render(rc);
-                // Y counts up from the bottom edge: Y = 15 puts the text 15 px above the bottom of
-                // the plot, with 12 px line spacing.
-                var pos = new ScreenPoint(X, PlotModel.Height - Y);
-                rc.DrawMultilineText(pos, Text, this.TextColor, Font, FontSize, FontWeight, 12.0);
             }
         }
     }

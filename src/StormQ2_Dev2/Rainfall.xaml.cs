@@ -207,8 +207,8 @@ namespace StormQ2_Dev2
             }
 
             // The time step can be no longer than the storm, so there is at least one step.
-            if (!IsValid(storm.StormDuration, this.grpInput, "Storm Data", "Storm Duration", Globals.RainfallDurationMinMax.Min, Globals.RainfallDurationMinMax.Max)
-                || !IsValid(storm.TimeStep, this.grpInput, "Storm Data", "Time Step", Globals.TimestepMinMax.Min, Math.Min(Globals.TimestepMinMax.Max, Convert.ToDouble(storm.StormDuration))))
+            if (!SwaleDesign.IsValid(storm.StormDuration, this.grpInput, "Storm Data", "Storm Duration", Globals.RainfallDurationMinMax.Min, Globals.RainfallDurationMinMax.Max)
+                || !SwaleDesign.IsValid(storm.TimeStep, this.grpInput, "Storm Data", "Time Step", Globals.TimestepMinMax.Min, Math.Min(Globals.TimestepMinMax.Max, Convert.ToDouble(storm.StormDuration))))
             {
                 ClearStorm(storm);
                 return;
@@ -260,8 +260,8 @@ namespace StormQ2_Dev2
             {
                 object value = user.Rows[k - 1][1];
                 if (!(storm.UserDistributionRainfallinDepthUnits
-                    ? IsValid(value, this.grpUserDistribution, "User Distribution", "Depth", 0, Globals.RainfallMinMax.Max)
-                    : IsValid(value, this.grpUserDistribution, "User Distribution", "Intensity", 0, Globals.RainfallIntensityMinMax.Max)))
+                    ? SwaleDesign.IsValid(value, this.grpUserDistribution, "User Distribution", "Depth", 0, Globals.RainfallMinMax.Max)
+                    : SwaleDesign.IsValid(value, this.grpUserDistribution, "User Distribution", "Intensity", 0, Globals.RainfallIntensityMinMax.Max)))
                 {
                     ClearStorm(storm);
                     return;
@@ -269,7 +269,7 @@ namespace StormQ2_Dev2
                 inc[k] = storm.UserDistributionRainfallinDepthUnits ? Convert.ToDouble(value) : Convert.ToDouble(value) * dt;
                 total += inc[k];
             }
-            if (!IsValid(total, this.grpUserDistribution, "User Distribution", "Total Depth", Globals.RainfallMinMax.Min, Globals.RainfallMinMax.Max))
+            if (!SwaleDesign.IsValid(total, this.grpUserDistribution, "User Distribution", "Total Depth", Globals.RainfallMinMax.Min, Globals.RainfallMinMax.Max))
             {
                 ClearStorm(storm);
                 return;
@@ -364,56 +364,6 @@ namespace StormQ2_Dev2
             groupBox.Header = new TextBlock { Text = text, Foreground = Brushes.Red };
             groupBox.BorderThickness = new Thickness(2.0);
             groupBox.BorderBrush = Brushes.Red;
-        }
-
-        /// <summary>
-        /// Checks that a value lies within the given range and marks the group box header accordingly.
-        /// </summary>
-        public static Boolean IsValid(object Expression, GroupBox groupBox, String normalTextString, String caption, Double min, Double max)
-        {
-            // Null, DBNull, DateTime and non-numeric text fail without touching the header.
-            if (Expression == null || Expression is DateTime)
-            {
-                return false;
-            }
-
-            Double value;
-            Boolean isNumber = Expression is Int16 || Expression is Int32 || Expression is Int64 || Expression is Decimal
-                               || Expression is Single || Expression is Double || Expression is Boolean;
-            if (isNumber)
-            {
-                value = Convert.ToDouble(Expression);
-            }
-            else if (Expression is String)
-            {
-                try
-                {
-                    value = Double.Parse((String)Expression);
-                }
-                catch
-                {
-                    return false;
-                }
-            }
-            else
-            {
-                return false;
-            }
-
-            // Bounds are inclusive, so min and max themselves pass.
-            if (value < min || value > max)
-            {
-                ShowError(groupBox, "Error : " + min.ToString("N3") + " < " + caption + " <= " + max.ToString("N3"));
-                return false;
-            }
-
-            TextBlock header = new TextBlock();
-            header.Text = normalTextString;
-            header.Foreground = Brushes.Black;
-            groupBox.Header = header;
-            groupBox.BorderThickness = new Thickness(1.0);
-            groupBox.BorderBrush = (SolidColorBrush)new BrushConverter().ConvertFrom("#FFD5DFE5");
-            return true;
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)
