@@ -620,6 +620,8 @@ namespace StormQ2_Dev2
             // string on the selected outlet structure.
             var exporter = new OxyPlot.Wpf.PngExporter { Width = 600, Height = 320, Background = OxyPlot.OxyColors.White };
             SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].DischargeElevationPlot = SQ2GlobalMethods.ReturnBase64String(exporter.ExportToBitmap(DischargeElevationPlot));
+            // The manhole drawing follows the stages of the structure just rated.
+            computeCanvas();
             // Routing runs only after the table and image are stored. Every early return above
             // skips it.
             ModPulsRouting();

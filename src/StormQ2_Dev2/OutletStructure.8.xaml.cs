@@ -666,8 +666,13 @@ namespace StormQ2_Dev2
             Group(grpElevationDischarge, "Elevation Discharge", null, null);
             grpElevationDischarge.Content = Fill(new OxyPlot.Wpf.PlotView { Model = DischargeElevationPlot, Height = 320 }, dgRatingTable);
             PageOne.Header = "Outlet Structure";
+            // computeCanvas draws the manhole in a frame from x 24 to 268 and y 13 to 347.
+            outletStructureManhole.Width = 292;
+            outletStructureManhole.Height = 360;
+            outletStructureManhole.VerticalAlignment = System.Windows.VerticalAlignment.Top;
             PageOne.Content = Columns(
                 Scroll(270, grpItemList, grpOutletinStorageCurve, grpElevationList, grpStagesList),
+                outletStructureManhole,
                 Scroll(370, grpCircularOrificeInput, grpRectangularOrificeInput, grpVNotchOrificeInput, grpRiserPipeInput, grpGrateInletInput,
                     grpRectangularWeirInput, grpEmergencySpillwayInput, grpVNotchWeirInput, grpDischargePipe, grpOutletCulvertExpand, grpTailwaterExpand, computeButton),
                 grpElevationDischarge);
