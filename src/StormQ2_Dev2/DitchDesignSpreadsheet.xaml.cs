@@ -124,22 +124,57 @@ namespace StormQ2_Dev2
         }
         private void ButtonRemoveDitchDesignDesign_Click(object sender, RoutedEventArgs e)
         {
+            int index = listvDitchDesigns.SelectedIndex;
+            if (index < 0) { return; }
+            MessageBoxResult result = MessageBox.Show("Deletion cannot be undone. Are you sure?", "Delete Confirmation", MessageBoxButton.YesNo);
+            if (result == MessageBoxResult.No) { return; }
+            SQ2.UserProject.ListofDitchDesigns.RemoveAt(index);
 
+            // The first remaining design is selected, which loads it into the grid; with none left
+            // the grid is cleared.
+            if (listvDitchDesigns.Items.Count > 0)
+            {
+                listvDitchDesigns.SelectedIndex = 0;
+            }
+            else
+            {
+                sfdgvInputData.ItemsSource = null;
+            }
         }
         #endregion
         #region Ditch Design Button Events
         private void btnCopy_Button_Click(object sender, RoutedEventArgs e)
         {
-
+            if (listvDitchDesigns.SelectedIndex >= 0)
+            {
+                DitchDesignClass s2 = SQ2.UserProject.ListofDitchDesigns[listvDitchDesigns.SelectedIndex].Copy();
+                s2.Name = s2.Name + "-Copy";
+                SQ2.UserProject.ListofDitchDesigns.Add(s2);
+                listvDitchDesigns.SelectedItem = s2;
+            }
         }
         private void Move_Up_Button_Click(object sender, RoutedEventArgs e)
         {
             listvDitchDesigns.ItemsSource = SQ2.UserProject.ListofDitchDesigns;
-
+            int index = listvDitchDesigns.SelectedIndex;
+            if (index > 0)
+            {
+                DitchDesignClass c = SQ2.UserProject.ListofDitchDesigns[index];
+                SQ2.UserProject.ListofDitchDesigns.RemoveAt(index);
+                SQ2.UserProject.ListofDitchDesigns.Insert(index - 1, c);
+                listvDitchDesigns.SelectedIndex = index - 1;
+            }
         }
         private void Move_Down_Button_Click(object sender, RoutedEventArgs e)
         {
-
+            int index = listvDitchDesigns.SelectedIndex;
+            if (index >= 0 && index + 1 < SQ2.UserProject.ListofDitchDesigns.Count)
+            {
+                DitchDesignClass c = SQ2.UserProject.ListofDitchDesigns[index];
+                SQ2.UserProject.ListofDitchDesigns.RemoveAt(index);
+                SQ2.UserProject.ListofDitchDesigns.Insert(index + 1, c);
+                listvDitchDesigns.SelectedIndex = index + 1;
+            }
         }
         #endregion
         #region SFDataGrid
@@ -149,7 +184,7 @@ namespace StormQ2_Dev2
 
         private void sfdgvInputData_CurrentCellEndEdit(object sender, CurrentCellEndEditEventArgs e)
         {
-
+            Compute();
         }
 
 
@@ -163,6 +198,18 @@ namespace StormQ2_Dev2
 
         private void sfdgvInputData_RecordDeleted(object sender, RecordDeletedEventArgs e)
         {
+            Compute();
+        }
+
+        private void Compute()
+        {
+            if (listvDitchDesigns.SelectedIndex < 0) { return; }
+            DitchDesignClass ditchdesign = SQ2.UserProject.ListofDitchDesigns[listvDitchDesigns.SelectedIndex];
+            ditchdesign.ComputeEntries();
+            // DitchEntry does not implement INotifyPropertyChanged, so the grid does not hear the
+            // new values; it is rebound to show them.
+            sfdgvInputData.ItemsSource = null;
+            sfdgvInputData.ItemsSource = ditchdesign.DitchEntries;
         }
 
         private void SfdgvInputData_QueryRowHeight(object sender, QueryRowHeightEventArgs e)

@@ -41,10 +41,34 @@ namespace StormQ2_Dev2.Model
         }
 
         /// <summary>
+        /// Fills the derived columns of every entry in table order: CA90 = 0.90·Area90, CA50 =
+        /// 0.50·Area50, CA30 = 0.30·Area30, TotalCaincr their sum, TotalCAacc the running sum of
+        /// TotalCaincr down the table, Discharge2 and Discharge10 = TotalCAacc times Intensity2 and
+        /// Intensity10, and CalculatedShear = 62.4·Depth·Slope (lb/ft², slope in ft/ft).
+        /// </summary>
+        public void ComputeEntries()
+        {
+            double totalcaacc = 0;
+            foreach (DitchEntry entry in DitchEntries)
+            {
+                entry.CA90 = 0.90 * entry.Area90;
+                entry.CA50 = 0.50 * entry.Area50;
+                entry.CA30 = 0.30 * entry.Area30;
+                entry.TotalCaincr = entry.CA90 + entry.CA50 + entry.CA30;
+                totalcaacc += entry.TotalCaincr;
+                entry.TotalCAacc = totalcaacc;
+                entry.Discharge2 = totalcaacc * entry.Intensity2;
+                entry.Discharge10 = totalcaacc * entry.Intensity10;
+                entry.CalculatedShear = 62.4 * entry.Depth * entry.Slope;
+            }
+        }
+
+        /// <summary>
         /// One row of the ditch table, running from StationOne to StationTwo. Setters store what
         /// they are given. None of them validates input or recomputes another field, so derived
-        /// columns such as CA90 or TotalCAacc must be set by the caller.
+        /// columns such as CA90 or TotalCAacc are set by ComputeEntries.
         /// </summary>
+        [Serializable()]
         public class DitchEntry
         {
             private string stationone;
@@ -80,6 +104,7 @@ namespace StormQ2_Dev2.Model
             /// </summary>
             public List<string> CoverTypes;
 
+            [field: NonSerialized()]
             public event PropertyChangedEventHandler PropertyChanged;
 
             //Shallow Copy
