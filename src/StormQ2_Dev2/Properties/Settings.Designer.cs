@@ -60,6 +60,30 @@ namespace StormQ2_Dev2.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("24")]
+        public string RainfallDuration {
+            get {
+                return ((string)(this["RainfallDuration"]));
+            }
+            set {
+                this["RainfallDuration"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0.1")]
+        public string RainfallTimeStep {
+            get {
+                return ((string)(this["RainfallTimeStep"]));
+            }
+            set {
+                this["RainfallTimeStep"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string UHShapeConstant {
             get {
