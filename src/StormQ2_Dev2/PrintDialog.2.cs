@@ -550,12 +550,12 @@ namespace StormQ2_Dev2
         public void DefineEnergyBalanceForm(Document document)
         {
             
-            int numBalances = SQ2.UserProject.ListofEnergyBalances.Count();
+            int[] ordering = getEnergyBalanceItemOrder();
             // As in the peak-flow section, one failing balance ends this section and the rest are
             // not printed.
             try
             {
-                for (int i = 0; i < numBalances; i++)
+                foreach (int i in ordering)
                 {
                     document.LastSection.AddParagraph("Energy Balance: " + SQ2.UserProject.ListofEnergyBalances[i].EnergyBalanceName, "Heading1");
 
@@ -599,14 +599,14 @@ namespace StormQ2_Dev2
             }
         }
 
-        private static void DefineTravelTimeForm(Document document)
+        private void DefineTravelTimeForm(Document document)
         {
             
-            int numTravelTimes = SQ2.UserProject.ListofTravelTimes.Count;
+            int[] ordering = getTravelTimeItemOrder();
             int precisionOutputFinal = 3;
             try
             {
-                for (int i = 0; i < numTravelTimes; i++)
+                foreach (int i in ordering)
                 {
                     //================= TITLE =====================
                     document.LastSection.AddParagraph("Travel Time Computations", "Heading1");

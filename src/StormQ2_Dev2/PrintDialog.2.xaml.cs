@@ -18,8 +18,8 @@ namespace StormQ2_Dev2
         private void DefineRoutedHydrographForm(Document document)
         {
 
-            // Counts are read once, before the loop starts.
-            int CountRoutings = SQ2.UserProject.ListofChannelRoutings.Count;
+            // The order is read once, before the loop starts.
+            int[] ordering = getRoutedHydrographItemOrder();
             string[] componentorder = getRoutedHydrographComponentOrder();
 
             // These values are the per-column formats passed with the routed table, and the
@@ -31,7 +31,7 @@ namespace StormQ2_Dev2
             try
             {
 
-                for (int j = 0; j < CountRoutings; j++)
+                foreach (int j in ordering)
                 {
                     var section = document.LastSection;
                     section.AddParagraph("Channel Routing Computations", "Heading1");
@@ -189,11 +189,11 @@ namespace StormQ2_Dev2
         /// <summary>
         /// This method writes one "Elevation Storage Computations" block per facility. It prints
         /// each storage component's input and data table in turn, then the facility's final
-        /// elevation/storage table.
+        /// elevation/storage table and plot.
         /// </summary>
         private void DefineStorageElevationForm(Document document)
         {
-            int CountStormwaterFacilities = SQ2.UserProject.ListofElevationStorages.Count;
+            int[] ordering = getStorageElevationItemOrder();
             string[] componentorder = getElevationStorageComponentOrder();
             int minimalmaterial_points = 2;
             int minimalmaterial_colors = 3;
@@ -201,7 +201,7 @@ namespace StormQ2_Dev2
             try
             {
 
-                for (int j = 0; j < CountStormwaterFacilities; j++)
+                foreach (int j in ordering)
                 {
                     var section = document.LastSection;
                     section.AddParagraph("Elevation Storage Computations", "Heading1");
@@ -363,8 +363,8 @@ namespace StormQ2_Dev2
                         }
                     }
 
-                    // The final table for the whole facility is printed once, after all of its
-                    // components.
+                    // The final table and plot for the whole facility are printed once, after all
+                    // of its components.
                     for (int i = 0; i < componentorder.Length; i++)
                     {
                         string[] presentationheaders;
@@ -389,6 +389,12 @@ namespace StormQ2_Dev2
                                 GenerateMultiColumnTable(document, SQ2.UserProject.ListofElevationStorages[j].ElevationStorageVolumeTablePresentation, "Final Elevation/Storage Table", presentationheaders,
                                                                 presentationcolumnwidths, presentationrowheights, presentationcolumnformats, headerrowcount, pagetracker);
                                 break;
+                            case "Final Elevation/Storage Plot":
+                                var plotheader = section.AddParagraph("Final Elevation/Storage Plot", "Heading2");
+                                plotheader.Format.KeepWithNext = true;
+                                document.LastSection.AddImage(SQ2.UserProject.ListofElevationStorages[j].FinalStoragePlot);
+                                pagetracker += 3.32;
+                                break;
                         }
                     }
 
@@ -409,7 +415,7 @@ namespace StormQ2_Dev2
         private void DefineHydrographCombinationForm(Document document)
         {
 
-            int CountStormwaterFacilities = SQ2.UserProject.ListofCombinedHydrographs.Count;
+            int[] ordering = getHydrographCombinationItemOrder();
             string[] componentorder = getHydrographCombinationComponentOrder();
             int inflow_orgin_col = 2;
             int used_inflow_hydrograph_col = 2;
@@ -417,7 +423,7 @@ namespace StormQ2_Dev2
             try
             {
 
-                for (int j = 0; j < CountStormwaterFacilities; j++)
+                foreach (int j in ordering)
                 {
                     var section = document.LastSection;
 
@@ -589,12 +595,11 @@ namespace StormQ2_Dev2
         /// </summary>
         private void DefineCircularPipeForm(Document document)
         {
-            // Count(b => true) counts every element, the same as the list's Count.
-            int TotalCircularPipes = SQ2.UserProject.ListofCircularPipeDesigns.Count(b => true);
+            int[] ordering = getCircularPipeItemOrder();
 
             try
             {
-                for (int j = 0; j < TotalCircularPipes; j++)
+                foreach (int j in ordering)
                 {
                     var section = document.LastSection;
                     section.AddParagraph("Pipe Design Computations", "Heading1");
@@ -669,11 +674,11 @@ namespace StormQ2_Dev2
         /// </summary>
         private void DefineSwaleDesignForm(Document document)
         {
-            int TotalSwaleDesigns = SQ2.UserProject.ListofSwaleDesigns.Count(b => true);
+            int[] ordering = getSwaleDesignItemOrder();
 
             try
             {
-                for (int j = 0; j < TotalSwaleDesigns; j++)
+                foreach (int j in ordering)
                 {
                     var section = document.LastSection;
                     section.AddParagraph("Swale Design Computations", "Heading1");

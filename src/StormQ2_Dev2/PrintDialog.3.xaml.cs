@@ -17,7 +17,7 @@ namespace StormQ2_Dev2
     public partial class PrintDialog : Window
     {
         /// <summary>
-        /// Writes the outlet-structure part of the report for every structure in the project, in
+        /// Writes the outlet-structure part of the report for every ticked structure, in
         /// the component order the user chose. It appends to document.LastSection, so the section
         /// must already exist. Page breaks are placed by hand from a running height estimate and
         /// are not measured by the renderer.
@@ -25,7 +25,7 @@ namespace StormQ2_Dev2
         void DefineOutletStructureForm(MigraDocCore.DocumentObjectModel.Document document)
         {
             //Start Parameters
-            int NumberStructures = SQ2.UserProject.ListofOutletStructures.Count();
+            int[] ordering = getOutletStructureItemOrder();
             string[] ComponentOrder = getOutletStructureComponentOrder();
             int cols = 2;
             string[] array;
@@ -42,7 +42,7 @@ namespace StormQ2_Dev2
             // already added stay in the document, and the user sees only the message box.
             try
             {
-                for (int s = 0; s < NumberStructures; s++)
+                foreach (int s in ordering)
                 {
                     // CurrentLine estimates, in inches, how far down the page the output has
                     // reached, and it is the only basis for the page breaks below. A heading adds

@@ -28,9 +28,9 @@ namespace StormQ2_Dev2
         /// </summary>
         private void DefinePeakDischargeForm(Document document)
         {
-            // The peaks are read by index up to this count, so the list must not change while
-            // printing.
-            int count = SQ2.UserProject.ListofDischargePeaks.Count();
+            // The peaks are read by the indices of the ticked items, so the list must not change
+            // while printing.
+            int[] ordering = getPeakDischargeItemOrder();
 
             // Every column in every table on this form uses the same precision value.
             int precision = 2;
@@ -42,7 +42,7 @@ namespace StormQ2_Dev2
 
             try
             {
-                for (int i = 0; i < count; i++)
+                foreach (int i in ordering)
                 {
                     document.LastSection.AddParagraph(SQ2.UserProject.ListofDischargePeaks[i].Name, "Heading1");
                     document.LastSection.AddParagraph("Summary", "Heading2");
@@ -428,9 +428,9 @@ namespace StormQ2_Dev2
 
         private void DefineCurveNumberWeightingForm(Document document)
         {
-            // Only the count is read up front, and the list is then indexed by position. Its
-            // length must not change while the form is built.
-            int count = SQ2.UserProject.ListofWeightings.Count();
+            // Only the ticked indices are read up front, and the list is then indexed by them.
+            // Its length must not change while the form is built.
+            int[] ordering = getCurveNumberWeightingItemOrder();
             int precision = 2;
             // These arrays define the layout of the Table
             string[] headers = new string[] { };
@@ -440,7 +440,7 @@ namespace StormQ2_Dev2
 
             try
             {
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < ordering.Length; i++)
                 {
                     // The "Curve Number Weighting" heading is printed only before entries 0, 2, 4
                     // and so on, so each pair of weightings shares one heading.
@@ -451,7 +451,7 @@ namespace StormQ2_Dev2
                         // page as what follows them.
                         heading.Format.KeepWithNext = true;
                     }
-                    Paragraph name = document.LastSection.AddParagraph(SQ2.UserProject.ListofWeightings[i].Name, "NameHeading");
+                    Paragraph name = document.LastSection.AddParagraph(SQ2.UserProject.ListofWeightings[ordering[i]].Name, "NameHeading");
                     name.Format.KeepWithNext = true;
 
                     Paragraph weight = document.LastSection.AddParagraph("", "IndentedText");
@@ -460,10 +460,10 @@ namespace StormQ2_Dev2
                     weight.AddTab();
                     weight.AddText("=");
                     weight.AddTab();
-                    weight.AddText(SQ2.UserProject.ListofWeightings[i].WeightedValue);
+                    weight.AddText(SQ2.UserProject.ListofWeightings[ordering[i]].WeightedValue);
                     weight.Format.KeepWithNext = true;
 
-                    if (SQ2.UserProject.ListofWeightings[i].Type == "CN")
+                    if (SQ2.UserProject.ListofWeightings[ordering[i]].Type == "CN")
                     {
                         document.LastSection.AddParagraph("Curve Number Weighting Table", "Heading2");
                     }
@@ -475,14 +475,14 @@ namespace StormQ2_Dev2
                     weight.Format.KeepWithNext = true;
 
                     // These arrays define the layout of the Weighting Table
-                    headers = new string[] { "Description", "Area", SQ2.UserProject.ListofWeightings[i].Type, "CxA" };
+                    headers = new string[] { "Description", "Area", SQ2.UserProject.ListofWeightings[ordering[i]].Type, "CxA" };
                     headerPrecision = new int[] { precision, precision, precision, precision };
                     width = new double[] { 3, 1, 1, 1 };
                     height = new double[] { 0.5, 0.17 };
 
                     // Any Type other than "CN" prints the rational coefficient table, which
                     // matches the heading chosen above.
-                    GenerateTable(document, SQ2.UserProject.ListofWeightings[i].Type == "CN" ? SQ2.UserProject.ListofWeightings[i].CurveNumberWeightingTable : SQ2.UserProject.ListofWeightings[i].RationalCoefficientWeightingTable, headers, width, height, headerPrecision);
+                    GenerateTable(document, SQ2.UserProject.ListofWeightings[ordering[i]].Type == "CN" ? SQ2.UserProject.ListofWeightings[ordering[i]].CurveNumberWeightingTable : SQ2.UserProject.ListofWeightings[ordering[i]].RationalCoefficientWeightingTable, headers, width, height, headerPrecision);
 
                     // Five empty paragraphs add space below each weighting table.
                     document.LastSection.AddParagraph();
@@ -503,13 +503,13 @@ namespace StormQ2_Dev2
 
         private void DefineVolumeEstimationForm(Document document)
         {
-            int count = SQ2.UserProject.ListofVolumeEstimations.Count();
+            int[] ordering = getVolumeEstimationItemOrder();
 
             try
             {
                 // The section heading is printed once, even when there are no volume estimations.
                 document.LastSection.AddParagraph("Volume Estimation Computations", "Heading1");
-                for (int i = 0; i < count; i++)
+                foreach (int i in ordering)
                 {
                     document.LastSection.AddParagraph(SQ2.UserProject.ListofVolumeEstimations[i].Name, "NameHeading");
 

@@ -132,6 +132,17 @@ namespace StormQ2_Dev2
             lbHydrographList.ItemsSource = HydrographPrintSettings.hydrographList;
             lbHydrographComponents.ItemsSource = HydrographPrintSettings.ComponentList;
 
+            //Initialize TR-55 Peak Flow Form Printing//
+            TR55PrintSettings.TR55List = new ObservableCollection<TR55ListClass>();
+            // The dialog has no group to pick TR-55 peaks from, so every peak stays ticked.
+            for (int tr55 = 0; tr55 < SQ2.UserProject.ListofTR55Peaks.Count; tr55++)
+            {
+                TR55ListClass tr55temp = new TR55ListClass();
+                tr55temp.DistributionName = SQ2.UserProject.ListofTR55Peaks[tr55].Name;
+                tr55temp.IsSelected = true;
+                TR55PrintSettings.TR55List.Add(tr55temp);
+            }
+
             //Initialize Travel Time Form Printing//
             TravelTimePrintSettings.travelTimeList = new ObservableCollection<travelTimeListClass>();
             TravelTimePrintSettings.ComponentList = new ObservableCollection<SubComponentListClass>();
@@ -410,13 +421,14 @@ namespace StormQ2_Dev2
         /// </summary>
         private string[] getDocumentOrder()
         {
-            bool rainfall, hydrograph, traveltime, routedHydrograph, energyBalance, storageElevation, hydrographCombination, circPipe, swale, outlet, peakdischarge, weighting, volumeEst;
+            bool rainfall, hydrograph, tr55, traveltime, routedHydrograph, energyBalance, storageElevation, hydrographCombination, circPipe, swale, outlet, peakdischarge, weighting, volumeEst;
             // "Print all" overrides every per-analysis checkbox, including ones the user left
             // unticked.
             if (chkPrintAll.IsChecked == true)
             {
                 rainfall = true;
                 hydrograph = true;
+                tr55 = true;
                 traveltime = true;
                 routedHydrograph = true;
                 energyBalance = true;
@@ -435,6 +447,7 @@ namespace StormQ2_Dev2
                 // selected.
                 rainfall = chkRainfall.IsChecked.GetValueOrDefault();
                 hydrograph = chkHydrograph.IsChecked.GetValueOrDefault();
+                tr55 = chkTR55.IsChecked.GetValueOrDefault();
                 traveltime = chkTravelTime.IsChecked.GetValueOrDefault();
                 routedHydrograph = chkRoutedHydrograph.IsChecked.GetValueOrDefault();
                 energyBalance = chkEnergyBalance.IsChecked.GetValueOrDefault();
@@ -458,6 +471,10 @@ namespace StormQ2_Dev2
             if (hydrograph == true)
             {
                 DocumentPrintOrder.Add("Hydrograph");
+            }
+            if (tr55 == true)
+            {
+                DocumentPrintOrder.Add("TR55 Peak Flow");
             }
             if (traveltime == true)
             {

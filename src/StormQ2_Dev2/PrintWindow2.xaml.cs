@@ -489,7 +489,9 @@ namespace StormQ2_Dev2
             {
                 String PROGRAM_DATA_DIRECTORY = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "Storm QC");
                 // The DDL copy is written to a fixed name in the common application data "Storm
-                // QC" folder. A failure here is only reported, and the PDF is still rendered.
+                // QC" folder, created if missing. A failure here is only reported, and the PDF is
+                // still rendered.
+                System.IO.Directory.CreateDirectory(PROGRAM_DATA_DIRECTORY);
                 MigraDocCore.DocumentObjectModel.IO.DdlWriter.WriteToFile(document, PROGRAM_DATA_DIRECTORY + "\\MigraDoc.mdddl");
             }
             catch (Exception ex)

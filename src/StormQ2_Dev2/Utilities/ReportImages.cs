@@ -23,6 +23,10 @@ namespace StormQ2_Dev2
 
         public static Image AddImage(this Section section, string name)
         {
+            if (string.IsNullOrEmpty(name))
+            {
+                return null;
+            }
             if (name.StartsWith("base64:"))
             {
                 byte[] bytes = Convert.FromBase64String(name.Substring("base64:".Length));
