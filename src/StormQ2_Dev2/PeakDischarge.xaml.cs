@@ -1947,13 +1947,13 @@ namespace StormQ2_Dev2
 
 
             // Only six rows are filled because the Snyder table has six rows. Row rp receives the
-            // rp-th B/D/E triple of the station table, counted from column 2. The values land in
+            // station's B/D/E for its return period (the 1-year triple is skipped). Values land in
             // Snyder columns 3, 4 and 5 (col+2), which are B, D and E.
             for (int rp = 0; rp < 6; rp++)
             {
                 for (int col = 1; col < 4; col++)
                 {
-                    object cellValue = propertiesProvider.GetValue(abRecord, sfdgvBDESnyder.Columns[rp * 3 + col + 1].MappingName);
+                    object cellValue = propertiesProvider.GetValue(abRecord, sfdgvBDESnyder.Columns[(rp + 1) * 3 + col + 1].MappingName);
                     // Assign values
 
                     int rpPlus = rp;
