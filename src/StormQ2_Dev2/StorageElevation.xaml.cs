@@ -1651,7 +1651,7 @@ namespace StormQ2_Dev2
 
                     break;
                 case "NRCS TR-55":
-                    comboNRCSType.SelectedIndex = 2;
+                    volumeEstimation.StormDistributionType = "Type II";
                     break;
                 default:
 
