@@ -744,11 +744,11 @@ namespace StormQ2_Dev2
                         // outlet end of the pipe.
                         y3 = elvInterval - invertOut;
                         elv2 = elvInterval;
-                        // startElv is the absolute elevation divided by the slope Yi, and
+                        // startElv is the wetted length, the depth y3 divided by the slope Yi, and
                         // volumeInterval takes the smaller of it and PipeLength. With equal
-                        // inverts Yi is zero, so for a positive elevation startElv is infinite and
+                        // inverts Yi is zero, so for a positive depth startElv is infinite and
                         // the full pipe length is always used.
-                        startElv = elvInterval / Yi;
+                        startElv = y3 / Yi;
                         if (startElv >= PipeLength)
                         {
                             volumeInterval = PipeLength;
