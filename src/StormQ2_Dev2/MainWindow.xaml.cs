@@ -1016,6 +1016,7 @@ namespace StormQ2_Dev2
             {
                 return;
             }
+            closeWindows();
 
             SQ2.UserProject = new StormQ2ProjectClass();
             SQ2.UserProject.ListofTR55Peaks = new System.Collections.ObjectModel.ObservableCollection<TR55PeakClass>();
@@ -1050,7 +1051,6 @@ namespace StormQ2_Dev2
             this.Title = "Storm QC";
             StormQ2_Dev2.Utilities.Globals.FileName = "";
             this.mnuSave.IsEnabled = false;
-            closeWindows();
         }
 
         private void MenuItem_Print(object sender, RoutedEventArgs e)
