@@ -2098,17 +2098,17 @@ namespace StormQ2_Dev2
 
                                 nextLine = streamReader.ReadLine();
                                 string[] Dateline2 = nextLine.Split(',');
-                                if (Convert.ToInt32(Dateline2[0]) == 0 && Convert.ToInt32(Dateline2[1]) == 0)
+                                if (Convert.ToDouble(Dateline2[0]) == 0 && Convert.ToDouble(Dateline2[1]) == 0)
                                 {
                                     OSC.IsTailwaterConditionsChecked = false;
                                 }
-                                else if (Convert.ToInt32(Dateline2[0]) != 0 && Convert.ToInt32(Dateline2[1]) == 0)
+                                else if (Convert.ToDouble(Dateline2[0]) != 0 && Convert.ToDouble(Dateline2[1]) == 0)
                                 {
                                     OSC.IsTailwaterConditionsChecked = true;
                                     OSC.IsTailwaterConstant = true;
                                     OSC.ConstantTailwaterElevation = Dateline2[0];
                                 }
-                                else if (Convert.ToInt32(Dateline2[0]) == 0 && Convert.ToInt32(Dateline2[1]) != 0)
+                                else if (Convert.ToDouble(Dateline2[0]) == 0 && Convert.ToDouble(Dateline2[1]) != 0)
                                 {
                                     OSC.IsTailwaterConditionsChecked = true;
                                     OSC.IsTailwaterConstant = false;
