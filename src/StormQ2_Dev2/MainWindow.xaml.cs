@@ -891,7 +891,7 @@ namespace StormQ2_Dev2
 
         private void MenuItem_Click_8(object sender, RoutedEventArgs e)
         {
-
+            MenuItem_Print(sender, e);
         }
 
         private void MenuItem_Click_9(object sender, RoutedEventArgs e)
