@@ -891,7 +891,7 @@ namespace StormQ2_Dev2
 
         private void MenuItem_Click_8(object sender, RoutedEventArgs e)
         {
-
+            MenuItem_Print(sender, e);
         }
 
         private void MenuItem_Click_9(object sender, RoutedEventArgs e)
@@ -1016,6 +1016,7 @@ namespace StormQ2_Dev2
             {
                 return;
             }
+            closeWindows();
 
             SQ2.UserProject = new StormQ2ProjectClass();
             SQ2.UserProject.ListofTR55Peaks = new System.Collections.ObjectModel.ObservableCollection<TR55PeakClass>();
@@ -1050,7 +1051,6 @@ namespace StormQ2_Dev2
             this.Title = "Storm QC";
             StormQ2_Dev2.Utilities.Globals.FileName = "";
             this.mnuSave.IsEnabled = false;
-            closeWindows();
         }
 
         private void MenuItem_Print(object sender, RoutedEventArgs e)
@@ -2098,17 +2098,17 @@ namespace StormQ2_Dev2
 
                                 nextLine = streamReader.ReadLine();
                                 string[] Dateline2 = nextLine.Split(',');
-                                if (Convert.ToInt32(Dateline2[0]) == 0 && Convert.ToInt32(Dateline2[1]) == 0)
+                                if (Convert.ToDouble(Dateline2[0]) == 0 && Convert.ToDouble(Dateline2[1]) == 0)
                                 {
                                     OSC.IsTailwaterConditionsChecked = false;
                                 }
-                                else if (Convert.ToInt32(Dateline2[0]) != 0 && Convert.ToInt32(Dateline2[1]) == 0)
+                                else if (Convert.ToDouble(Dateline2[0]) != 0 && Convert.ToDouble(Dateline2[1]) == 0)
                                 {
                                     OSC.IsTailwaterConditionsChecked = true;
                                     OSC.IsTailwaterConstant = true;
                                     OSC.ConstantTailwaterElevation = Dateline2[0];
                                 }
-                                else if (Convert.ToInt32(Dateline2[0]) == 0 && Convert.ToInt32(Dateline2[1]) != 0)
+                                else if (Convert.ToDouble(Dateline2[0]) == 0 && Convert.ToDouble(Dateline2[1]) != 0)
                                 {
                                     OSC.IsTailwaterConditionsChecked = true;
                                     OSC.IsTailwaterConstant = false;
