@@ -267,7 +267,14 @@ namespace StormQ2_Dev2
 
             // hydrograph list
             grpHydrographs = new GroupBox();
-            listvHydrographs = new ListBox { DisplayMemberPath = "Name" };
+            listvHydrographs = new ListBox();
+            // Each name is an editable box, as in the other list windows; EditableText_LostFocus
+            // stores the edited name.
+            var nameBox = new FrameworkElementFactory(typeof(TextBox), "EditableText");
+            nameBox.SetBinding(TextBox.TextProperty, new Binding("Name"));
+            nameBox.SetValue(FrameworkElement.MinWidthProperty, 150d);
+            nameBox.AddHandler(UIElement.LostFocusEvent, new RoutedEventHandler(EditableText_LostFocus));
+            listvHydrographs.ItemTemplate = new DataTemplate { VisualTree = nameBox };
             listvHydrographs.SelectionChanged += listvHydrographs_SelectionChanged;
             // Every input below binds to the selected hydrograph through this DataContext.
             SetBinding(DataContextProperty, new Binding("SelectedItem") { Source = listvHydrographs });
@@ -360,7 +367,7 @@ namespace StormQ2_Dev2
 
             // rational unit hydrograph
             grpRationalUH = new GroupBox();
-            scb_TimeofConcentration_RationalUH = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "TimeofConcentration"));
+            scb_TimeofConcentration_RationalUH = SourceTracked(Bound(new SuperComboBox { ValuePath = "TotalTimeMinutes" }, SuperComboBox.ValueProperty, "TimeofConcentration"));
             tb_input_RationalHydrographStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
             grpRationalUH.Content = Stack(Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"), scb_TimeofConcentration_RationalUH,
                 Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Duration"), tb_input_RationalHydrographStartTime);
@@ -375,7 +382,7 @@ namespace StormQ2_Dev2
             txtInputColumn = new ColumnDefinition();
             txtInputGrid.ColumnDefinitions.Add(txtInputColumn);
             scb_RationalCs = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "RationalCCoefficient"));
-            scb_TimeofConcentration_Rational = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "TimeofConcentration"));
+            scb_TimeofConcentration_Rational = SourceTracked(Bound(new SuperComboBox { ValuePath = "TotalTimeMinutes" }, SuperComboBox.ValueProperty, "TimeofConcentration"));
             tb_input_Intensity = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Intensity");
             tb_input_DrainageArea = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea");
             tb_input_Duration = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Duration");
