@@ -264,6 +264,7 @@ namespace StormQ2_Dev2
         {
             Closing += Window_Closing;
             Activated += Window_Activated;
+            Title = "Hydrograph Creation";
 
             // hydrograph list
             grpHydrographs = new GroupBox();
@@ -309,46 +310,46 @@ namespace StormQ2_Dev2
 
             // NRCS curvilinear
             grpNRCSCurvilinearGeneration = new GroupBox();
-            lblArea = new TextBox();
+            lblArea = new TextBox { Text = "Drainage Area" };
             valueArea = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea");
-            unitsArea = new TextBox();
-            lblTimeofConcentration = new TextBox();
+            unitsArea = new TextBox { Text = "acres" };
+            lblTimeofConcentration = new TextBox { Text = "Time of Concentration" };
             scb_TimeofConcentration_NRCS = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "TimeofConcentration"));
-            unitsTimeofConcentration = new TextBox();
-            lblUHShapeConstant = new TextBox();
+            unitsTimeofConcentration = new TextBox { Text = "hrs" };
+            lblUHShapeConstant = new TextBox { Text = "Shape Factor" };
             valueShapeFactor = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "ShapeFactor");
             grpNRCSCurvilinearGeneration.Content = Stack(lblArea, valueArea, unitsArea, lblTimeofConcentration,
                 scb_TimeofConcentration_NRCS, unitsTimeofConcentration, lblUHShapeConstant, valueShapeFactor);
 
             grpNRCSCurvilinearConvolution = new GroupBox();
-            lblStormDistribution = new TextBox();
+            lblStormDistribution = new TextBox { Text = "Storm Distribution" };
             comboStormDistribution = SourceTracked(Pick(new ComboBox(), "DistributionName", "RainfallDistributionName"));
-            lblCurveNumber = new TextBox();
+            lblCurveNumber = new TextBox { Text = "Curve Number" };
             scb_NRCSCNs = SourceTracked(Bound(new SuperComboBox(), SuperComboBox.ValueProperty, "CurveNumber"));
             grpNRCSCurvilinearConvolution.Content = Stack(lblStormDistribution, comboStormDistribution, lblCurveNumber, scb_NRCSCNs);
 
             // empirical
             grpEmpiricalDeconvolution = new GroupBox();
-            lblMeasuredHydrograph = new TextBox();
+            lblMeasuredHydrograph = new TextBox { Text = "Measured Hydrograph" };
             comboMeasuredHydrograph = SourceTracked(Pick(new ComboBox(), "HydrographName", "MeasuredHydrograph"));
-            lblBaseFlowHydrograph = new TextBox();
+            lblBaseFlowHydrograph = new TextBox { Text = "Base Flow Hydrograph" };
             comboBaseFlowHydrograph = SourceTracked(Pick(new ComboBox(), "HydrographName", "BaseFlowHydrograph"));
-            grpEmpiricalDeconvolution.Content = Stack(Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"), lblMeasuredHydrograph, comboMeasuredHydrograph,
+            grpEmpiricalDeconvolution.Content = Stack(new TextBox { Text = "Drainage Area (acres)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"), lblMeasuredHydrograph, comboMeasuredHydrograph,
                 lblBaseFlowHydrograph, comboBaseFlowHydrograph);
 
             grpEmpiricalConvolution = new GroupBox();
             comboEmpiricalStormDistribution = SourceTracked(Pick(new ComboBox(), "DistributionName", "RainfallDistributionName"));
-            grpEmpiricalConvolution.Content = Stack(comboEmpiricalStormDistribution);
+            grpEmpiricalConvolution.Content = Stack(new TextBox { Text = "Storm Distribution" }, comboEmpiricalStormDistribution);
 
             // user input
             grpUserInput = new GroupBox();
-            lblHydrographDuration = new TextBox();
+            lblHydrographDuration = new TextBox { Text = "Duration" };
             valueHydrographDuration = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "UserInputHydrographStormDuration");
-            unitsHydrographDuration = new TextBox();
-            lblHydrographTimeStep = new TextBox();
+            unitsHydrographDuration = new TextBox { Text = "hrs" };
+            lblHydrographTimeStep = new TextBox { Text = "Time Step" };
             valueHydrographTimeStep = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "UserInputHydrographTimeStep");
-            unitsHydrographTimeStep = new TextBox();
-            tb_label_HydrographStartTime = new TextBox();
+            unitsHydrographTimeStep = new TextBox { Text = "hrs" };
+            tb_label_HydrographStartTime = new TextBox { Text = "Start Time" };
             dp_input_HydrographStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
             grpUserInput.Content = Stack(lblHydrographDuration, valueHydrographDuration, unitsHydrographDuration,
                 lblHydrographTimeStep, valueHydrographTimeStep, unitsHydrographTimeStep,
@@ -356,25 +357,28 @@ namespace StormQ2_Dev2
 
             // Snyder
             grpSnyderInput = new GroupBox();
-            grpSnyderInput.Content = Stack(Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"),
-                Bound(NumericInput(new TextBox()), TextBox.TextProperty, "WatershedLength"),
-                Bound(NumericInput(new TextBox()), TextBox.TextProperty, "CentroidLength"),
-                Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Cp"), Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Ct"));
+            grpSnyderInput.Content = Stack(new TextBox { Text = "Drainage Area (sq mi)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"),
+                new TextBox { Text = "Watershed Length (mi)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "WatershedLength"),
+                new TextBox { Text = "Length to Centroid (mi)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "CentroidLength"),
+                new TextBox { Text = "Cp" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Cp"),
+                new TextBox { Text = "Ct" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Ct"));
 
             grpSnyderConvolution = new GroupBox();
             comboSnyderStormDistribution = SourceTracked(Pick(new ComboBox(), "DistributionName", "RainfallDistributionName"));
-            grpSnyderConvolution.Content = Stack(comboSnyderStormDistribution);
+            grpSnyderConvolution.Content = Stack(new TextBox { Text = "Storm Distribution" }, comboSnyderStormDistribution);
 
             // rational unit hydrograph
             grpRationalUH = new GroupBox();
             scb_TimeofConcentration_RationalUH = SourceTracked(Bound(new SuperComboBox { ValuePath = "TotalTimeMinutes" }, SuperComboBox.ValueProperty, "TimeofConcentration"));
             tb_input_RationalHydrographStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
-            grpRationalUH.Content = Stack(Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"), scb_TimeofConcentration_RationalUH,
-                Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Duration"), tb_input_RationalHydrographStartTime);
+            grpRationalUH.Content = Stack(new TextBox { Text = "Drainage Area (acres)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "DrainageArea"),
+                new TextBox { Text = "Time of Concentration (min)" }, scb_TimeofConcentration_RationalUH,
+                new TextBox { Text = "Duration (min)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Duration"),
+                new TextBox { Text = "Start Time" }, tb_input_RationalHydrographStartTime);
 
             grpRationalConvolution = new GroupBox();
             comboRationalUHStormDistribution = SourceTracked(Pick(new ComboBox(), "DistributionName", "RainfallDistributionName"));
-            grpRationalConvolution.Content = Stack(comboRationalUHStormDistribution);
+            grpRationalConvolution.Content = Stack(new TextBox { Text = "Storm Distribution" }, comboRationalUHStormDistribution);
 
             // modified rational
             grpModifiedRational = new GroupBox();
@@ -388,7 +392,7 @@ namespace StormQ2_Dev2
             tb_input_Duration = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "Duration");
             tb_input_TimeStep = Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TimeStep");
             DpStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
-            chkCriticalStorm = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "CoefficientsChecked"));
+            chkCriticalStorm = SourceTracked(Bound(new CheckBox { Content = "Critical Storm" }, ToggleButton.IsCheckedProperty, "CoefficientsChecked"));
             chkCriticalStorm.Checked += chkCriticalStorm_Checked;
             chkCriticalStorm.Unchecked += chkCriticalStorm_Unchecked;
             grpABInput = new GroupBox { Visibility = Visibility.Collapsed };
@@ -398,46 +402,50 @@ namespace StormQ2_Dev2
             tb_input_CritDuration = Bound(new TextBox(), TextBox.TextProperty, "CriticalStormDuration");
             tb_input_CritIntensity = Bound(new TextBox(), TextBox.TextProperty, "CriticalStormIntensity");
             tb_input_RequiredVolume = Bound(new TextBox(), TextBox.TextProperty, "RequiredVolume");
-            grpABInput.Content = Stack(tb_input_a, tb_input_b, tb_input_MaxDischarge, tb_input_CritDuration,
-                tb_input_CritIntensity, tb_input_RequiredVolume);
-            txtInputGrid.Children.Add(Stack(scb_RationalCs, scb_TimeofConcentration_Rational, tb_input_Intensity,
-                tb_input_DrainageArea, tb_input_Duration, tb_input_TimeStep, DpStartTime, chkCriticalStorm, grpABInput));
+            grpABInput.Content = Stack(new TextBox { Text = "a Coefficient" }, tb_input_a, new TextBox { Text = "b Coefficient (min)" }, tb_input_b,
+                new TextBox { Text = "Allowable Outflow (cfs)" }, tb_input_MaxDischarge, new TextBox { Text = "Critical Storm Duration (hrs)" }, tb_input_CritDuration,
+                new TextBox { Text = "Critical Storm Intensity (in/hr)" }, tb_input_CritIntensity, new TextBox { Text = "Required Volume (cu. ft.)" }, tb_input_RequiredVolume);
+            txtInputGrid.Children.Add(Stack(new TextBox { Text = "C Coefficient" }, scb_RationalCs,
+                new TextBox { Text = "Time of Concentration (min)" }, scb_TimeofConcentration_Rational,
+                new TextBox { Text = "Intensity (in/hr)" }, tb_input_Intensity, new TextBox { Text = "Drainage Area (acres)" }, tb_input_DrainageArea,
+                new TextBox { Text = "Duration (hrs)" }, tb_input_Duration, new TextBox { Text = "Time Step (hrs)" }, tb_input_TimeStep,
+                new TextBox { Text = "Start Time" }, DpStartTime, chkCriticalStorm, grpABInput));
             grpModifiedRational.Content = txtInputGrid;
 
             // TR-55
             grpTR55 = new GroupBox();
-            chkTR551Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "OneYChecked"));
+            chkTR551Year = SourceTracked(Bound(new CheckBox { Content = "1-Year" }, ToggleButton.IsCheckedProperty, "OneYChecked"));
             chkTR551Year.Checked += OneY_CheckBox_Checked;
             chkTR551Year.Unchecked += OneY_Checkbox_UnChecked;
-            chkTR552Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "TwoYChecked"));
+            chkTR552Year = SourceTracked(Bound(new CheckBox { Content = "2-Year" }, ToggleButton.IsCheckedProperty, "TwoYChecked"));
             chkTR552Year.Checked += TwoY_CheckBox_Checked;
             chkTR552Year.Unchecked += TwoY_Checkbox_UnChecked;
-            chkTR555Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "FiveYChecked"));
+            chkTR555Year = SourceTracked(Bound(new CheckBox { Content = "5-Year" }, ToggleButton.IsCheckedProperty, "FiveYChecked"));
             chkTR555Year.Checked += FiveY_CheckBox_Checked;
             chkTR555Year.Unchecked += FiveY_Checkbox_UnChecked;
-            chkTR5510Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "TenYChecked"));
+            chkTR5510Year = SourceTracked(Bound(new CheckBox { Content = "10-Year" }, ToggleButton.IsCheckedProperty, "TenYChecked"));
             chkTR5510Year.Checked += TenY_CheckBox_Checked;
             chkTR5510Year.Unchecked += TenY_Checkbox_UnChecked;
-            chkTR5525Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "TwentyFiveYChecked"));
+            chkTR5525Year = SourceTracked(Bound(new CheckBox { Content = "25-Year" }, ToggleButton.IsCheckedProperty, "TwentyFiveYChecked"));
             chkTR5525Year.Checked += TwentyFiveY_CheckBox_Checked;
             chkTR5525Year.Unchecked += TwentyFiveY_Checkbox_UnChecked;
-            chkTR5550Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "FiftyYChecked"));
+            chkTR5550Year = SourceTracked(Bound(new CheckBox { Content = "50-Year" }, ToggleButton.IsCheckedProperty, "FiftyYChecked"));
             chkTR5550Year.Checked += FiftyY_CheckBox_Checked;
             chkTR5550Year.Unchecked += FiftyY_Checkbox_UnChecked;
-            chkTR55100Year = SourceTracked(Bound(new CheckBox(), ToggleButton.IsCheckedProperty, "OneHundredYChecked"));
+            chkTR55100Year = SourceTracked(Bound(new CheckBox { Content = "100-Year" }, ToggleButton.IsCheckedProperty, "OneHundredYChecked"));
             chkTR55100Year.Checked += OneHundredY_CheckBox_Checked;
             chkTR55100Year.Unchecked += OneHundredY_Checkbox_UnChecked;
-            tb_label_TR55HydrographStartTime = new TextBox();
+            tb_label_TR55HydrographStartTime = new TextBox { Text = "Start Time" };
             dp_input_TR55HydrographStartTime = SourceTracked(Bound(new Xceed.Wpf.Toolkit.DateTimePicker(), Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, "StartTime"));
             grpTR55.Content = Stack(
-                chkTR551Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "OneYearTR55"),
-                chkTR552Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TwoYearTR55"),
-                chkTR555Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "FiveYearTR55"),
-                chkTR5510Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TenYearTR55"),
-                chkTR5525Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TwentyFiveYearTR55"),
-                chkTR5550Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "FiftyYearTR55"),
-                chkTR55100Year, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "OneHundredYearTR55"),
-                SourceTracked(Bound(new ComboBox { ItemsSource = new[] { "Type I", "Type IA", "Type II", "Type III" } }, Selector.SelectedItemProperty, "DistributionTypeTR55")),
+                chkTR551Year, new TextBox { Text = "Rainfall (in)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "OneYearTR55"),
+                chkTR552Year, new TextBox { Text = "Rainfall (in)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TwoYearTR55"),
+                chkTR555Year, new TextBox { Text = "Rainfall (in)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "FiveYearTR55"),
+                chkTR5510Year, new TextBox { Text = "Rainfall (in)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TenYearTR55"),
+                chkTR5525Year, new TextBox { Text = "Rainfall (in)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "TwentyFiveYearTR55"),
+                chkTR5550Year, new TextBox { Text = "Rainfall (in)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "FiftyYearTR55"),
+                chkTR55100Year, new TextBox { Text = "Rainfall (in)" }, Bound(NumericInput(new TextBox()), TextBox.TextProperty, "OneHundredYearTR55"),
+                new TextBox { Text = "Distribution Type" }, SourceTracked(Bound(new ComboBox { ItemsSource = new[] { "Type I", "Type IA", "Type II", "Type III" } }, Selector.SelectedItemProperty, "DistributionTypeTR55")),
                 tb_label_TR55HydrographStartTime, dp_input_TR55HydrographStartTime);
 
             // plots
@@ -566,7 +574,7 @@ namespace StormQ2_Dev2
             myMap.Loaded += MyMap_Loaded;
             myPushPin = new Pushpin();
             myMap.Children.Add(myPushPin);
-            satelliteCheckBox = new CheckBox();
+            satelliteCheckBox = new CheckBox { Content = "Satellite" };
             satelliteCheckBox.Checked += satelliteCheckBox_Checked;
             satelliteCheckBox.Unchecked += satelliteCheckBox_unchecked;
             buttonZoomIn = new Button { Content = "+" };
@@ -576,7 +584,7 @@ namespace StormQ2_Dev2
             tb_Longitude = Bound(new TextBox(), TextBox.TextProperty, "Longitude");
             tb_Vertical = new TextBox();
             tb_Latitude = Bound(new TextBox(), TextBox.TextProperty, "Latitude");
-            label_Find_Address = new TextBox();
+            label_Find_Address = new TextBox { Text = "Find Address" };
             txt_address = Bound(new TextBox(), TextBox.TextProperty, "Address");
             txt_address.KeyDown += txt_address_KeyDown;
             dgNOAAData = new System.Windows.Controls.DataGrid();
@@ -584,7 +592,7 @@ namespace StormQ2_Dev2
             dgNOAAData.SetBinding(ItemsControl.ItemsSourceProperty, new Binding());
             dgNOAAData.MouseDoubleClick += dgNOAAData_MouseDoubleClick;
             tbItemLocationMap = Tab("Location Map", Stack(myMap, satelliteCheckBox, buttonZoomIn, buttonZoomOut,
-                tb_Longitude, tb_Vertical, tb_Latitude, label_Find_Address, txt_address, dgNOAAData));
+                new TextBox { Text = "Longitude" }, tb_Longitude, tb_Vertical, new TextBox { Text = "Latitude" }, tb_Latitude, label_Find_Address, txt_address, dgNOAAData));
 
             TR55Tabs.Items.Add(Tab("Areas", sfdgvInputTR55Area));
             TR55Tabs.Items.Add(Tab("Summary", tabDataSummary));
