@@ -69,6 +69,7 @@ public class StormQ2ProjectClass : System.ComponentModel.INotifyPropertyChanged
     public ObservableCollection<WeightingClass> ListofWeightings { get; set; }
     public ObservableCollection<VolumeEstimationClass> ListofVolumeEstimations { get; set; }
     public ObservableCollection<DitchDesignClass> ListofDitchDesigns { get; set; }
+    public ObservableCollection<DischargeElevationClass> ListofDischargeElevations { get; set; }
     public ObservableCollection<PeakEntry> PeakEntries { get; set; }
     public ObservableCollection<CNEntry> CNEntries { get; set; }
     public ObservableCollection<CCoefficientEntry> CEntries { get; set; }

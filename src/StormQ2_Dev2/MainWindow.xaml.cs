@@ -53,6 +53,7 @@ namespace StormQ2_Dev2
             SQ2.UserProject.ListofWeightings = new System.Collections.ObjectModel.ObservableCollection<WeightingClass>();
             SQ2.UserProject.ListofVolumeEstimations = new System.Collections.ObjectModel.ObservableCollection<VolumeEstimationClass>();
             SQ2.UserProject.ListofDitchDesigns = new System.Collections.ObjectModel.ObservableCollection<DitchDesignClass>();
+            SQ2.UserProject.ListofDischargeElevations = new System.Collections.ObjectModel.ObservableCollection<DischargeElevationClass>();
             SQ2.UserProject.PeakEntries = new System.Collections.ObjectModel.ObservableCollection<PeakEntry>();
             SQ2.UserProject.CNEntries = new System.Collections.ObjectModel.ObservableCollection<CNEntry>();
             SQ2.UserProject.CEntries = new System.Collections.ObjectModel.ObservableCollection<CCoefficientEntry>();
@@ -685,6 +686,10 @@ namespace StormQ2_Dev2
                 {
                     SQ2.UserProject.ProjectInformation = new ProjectDataClass();
                 }
+                if (SQ2.UserProject.ListofDischargeElevations == null)
+                {
+                    SQ2.UserProject.ListofDischargeElevations = new System.Collections.ObjectModel.ObservableCollection<DischargeElevationClass>();
+                }
 
                 if (SQ2.UserProject.GHValue == null)
                 {
@@ -1032,6 +1037,7 @@ namespace StormQ2_Dev2
             SQ2.UserProject.ListofCircularPipeDesigns = new System.Collections.ObjectModel.ObservableCollection<CircularPipeDesignClass>();
             SQ2.UserProject.ListofEnergyBalances = new System.Collections.ObjectModel.ObservableCollection<EnergyBalanceClass>();
             SQ2.UserProject.ListofDitchDesigns = new System.Collections.ObjectModel.ObservableCollection<DitchDesignClass>();
+            SQ2.UserProject.ListofDischargeElevations = new System.Collections.ObjectModel.ObservableCollection<DischargeElevationClass>();
             SQ2.UserProject.ListofDischargePeaks = new System.Collections.ObjectModel.ObservableCollection<DischargePeakClass>();
             SQ2.UserProject.ListofWeightings = new System.Collections.ObjectModel.ObservableCollection<WeightingClass>();
             SQ2.UserProject.ListofVolumeEstimations = new System.Collections.ObjectModel.ObservableCollection<VolumeEstimationClass>();

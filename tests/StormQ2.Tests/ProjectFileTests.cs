@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.IO;
 using StormQ2_Dev2;
+using StormQ2_Dev2.Model;
 using StormQC;
 using Xunit;
 
@@ -65,6 +66,13 @@ namespace StormQ2.Tests
             outlet.ElevationDischargeTable = Table("Elevation Discharge", 100, 0, 101, 0.9);
             project.ListofOutletStructures.Add(outlet);
 
+            DischargeElevationClass rating = new DischargeElevationClass { Name = "Discharge Elevation #1", DischargeElevationTable = new DataTable("DischargeElevation") };
+            rating.DischargeElevationTable.Columns.Add("Elevation", typeof(double));
+            rating.DischargeElevationTable.Columns.Add("Discharge", typeof(double));
+            rating.DischargeElevationTable.Rows.Add(100.0, 0.0);
+            rating.DischargeElevationTable.Rows.Add(102.0, 5.0);
+            project.ListofDischargeElevations.Add(rating);
+
             project.ListofGlobalHydrographs.Add(new GlobalHydrograph
             {
                 HydrographName = "Post",
@@ -100,6 +108,7 @@ namespace StormQ2.Tests
                 Assert.Equal(8.4, (double)outlet.RoutedHydrographs[0].RoutingTable.Rows[1][1]);
                 Assert.Equal(6, outlet.RoutedHydrographs[0].GlobalHydrographIndex);
                 Assert.Equal(0.9, (double)outlet.ElevationDischargeTable.Rows[1][1]);
+                Assert.Equal(5.0, (double)opened.ListofDischargeElevations[0].DischargeElevationTable.Rows[1]["Discharge"]);
                 Assert.Equal(5, opened.ListofGlobalHydrographs[0].GlobalIndex);
                 Assert.Equal(2, opened.ListofGlobalHydrographs[0].Ordinates.Rows.Count);
             }

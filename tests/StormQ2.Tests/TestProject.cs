@@ -27,6 +27,7 @@ namespace StormQ2.Tests
                 ListofWeightings = new ObservableCollection<WeightingClass>(),
                 ListofVolumeEstimations = new ObservableCollection<VolumeEstimationClass>(),
                 ListofDitchDesigns = new ObservableCollection<DitchDesignClass>(),
+                ListofDischargeElevations = new ObservableCollection<DischargeElevationClass>(),
                 PeakEntries = new ObservableCollection<PeakEntry>(),
                 CNEntries = new ObservableCollection<CNEntry>(),
                 CEntries = new ObservableCollection<CCoefficientEntry>(),
