@@ -77,6 +77,10 @@ namespace StormQ2_Dev2
         }
         private void dgvElevationDischarge_Unloaded(object sender, RoutedEventArgs e)
         {
+            var grid = (DataGrid)sender;
+            // Commits a pending row edit so values typed in the grid reach the DataTable when the
+            // grid is unloaded.
+            grid.CommitEdit(DataGridEditingUnit.Row, true);
         }
         /// <summary>
         /// Attached to each list row's TextBox through the item template, so sender is that row's
