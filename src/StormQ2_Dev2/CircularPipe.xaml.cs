@@ -5,7 +5,6 @@ namespace StormQ2_Dev2
     using System;
     using System.Collections.Specialized;
     using System.ComponentModel;
-    using System.Text.RegularExpressions;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
@@ -65,20 +64,6 @@ namespace StormQ2_Dev2
             this.Compute();
         }
 
-        /// <summary>
-        /// Allows digits and dots only; a second dot is refused.
-        /// </summary>
-        private static Boolean IsTextAllowed(string text, String totaltext)
-        {
-            if (totaltext.Split('.').Length == 2 && text == ".")
-            { return false; }
-            else
-            {
-                Regex nonNumericRegex = new Regex("[^0-9.]+");
-                return !nonNumericRegex.IsMatch(text);
-            }
-        }
-
         private void PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             String totaltext = "";
@@ -86,7 +71,7 @@ namespace StormQ2_Dev2
             {
                 totaltext = ((TextBox)sender).Text ?? "";
             }
-            e.Handled = !IsTextAllowed(e.Text, totaltext);
+            e.Handled = !SwaleDesign.IsTextAllowed(e.Text, totaltext);
         }
 
         private void buttonCircularPipeDesign_Click(object sender, RoutedEventArgs e)

@@ -7,7 +7,6 @@ namespace StormQ2_Dev2
     using System.ComponentModel;
     using System.Data;
     using System.Linq;
-    using System.Text.RegularExpressions;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
@@ -91,20 +90,6 @@ namespace StormQ2_Dev2
             this.Compute();
         }
 
-        /// <summary>
-        /// Allows digits and dots only; a second dot is refused.
-        /// </summary>
-        private static Boolean IsTextAllowed(string text, String totaltext)
-        {
-            if (totaltext.Split('.').Length == 2 && text == ".")
-            { return false; }
-            else
-            {
-                Regex nonNumericRegex = new Regex("[^0-9.]+");
-                return !nonNumericRegex.IsMatch(text);
-            }
-        }
-
         private void PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             String totaltext = "";
@@ -112,7 +97,7 @@ namespace StormQ2_Dev2
             {
                 totaltext = ((TextBox)sender).Text ?? "";
             }
-            e.Handled = !IsTextAllowed(e.Text, totaltext);
+            e.Handled = !SwaleDesign.IsTextAllowed(e.Text, totaltext);
         }
 
         private void buttonAddDesignStorm_Click(object sender, RoutedEventArgs e)

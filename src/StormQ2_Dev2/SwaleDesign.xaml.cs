@@ -101,7 +101,7 @@ namespace StormQ2_Dev2
         /// refused when the text already holds exactly one: "1.5" + "." is refused, while "15" +
         /// "." is allowed.
         /// </summary>
-        private static Boolean IsTextAllowed(string text, String totaltext)
+        internal static Boolean IsTextAllowed(string text, String totaltext)
         {
             if (totaltext.Split('.').Length == 2 && text == ".")
             { return false; }
