@@ -103,7 +103,7 @@ public class OutletStructureClass: INotifyPropertyChanged
     /// one never updates the other.
     /// </summary>
     [Serializable]
-    public class RoutedHydrograph
+    public class RoutedHydrograph: INotifyPropertyChanged
     {
         // Create a shallow copy of this object.
         public object Clone()
@@ -327,7 +327,7 @@ public class OutletStructureClass: INotifyPropertyChanged
     /// entered. StageType and the pipe fields are stored independently of each other.
     /// </summary>
     [Serializable]
-    public class Stage
+    public class Stage: INotifyPropertyChanged
     {
         // Create a shallow copy of this object.
         public object Clone()
