@@ -326,7 +326,7 @@ namespace StormQ2_Dev2
         private void Move_Down_Button_Click(object sender, RoutedEventArgs e)
         {
             int selection = listvWeightings.SelectedIndex;
-            if (selection + 1 < SQ2.UserProject.ListofWeightings.Count)
+            if (selection >= 0 && selection + 1 < SQ2.UserProject.ListofWeightings.Count)
             {
                 WeightingClass temp = SQ2.UserProject.ListofWeightings[selection];
                 SQ2.UserProject.ListofWeightings.RemoveAt(selection);
@@ -746,6 +746,7 @@ namespace StormQ2_Dev2
                 if (e.Key == Key.Delete)
                 {
                     SQ2.UserProject.ListofWeightings[listvWeightings.SelectedIndex].RationalCoefficientWeightingTable.Rows.RemoveAt(InputrowIndex - 1);
+                    Compute();
                 }
 
                 if (e.Key == Key.Insert)
