@@ -87,11 +87,14 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             var changedTextBox = (TextBox)sender;
-            var headerrow = listvDitchDesigns.Items[listvDitchDesigns.SelectedIndex].ToString();
+            var headerrow = listvDitchDesigns.SelectedIndex > -1 ? listvDitchDesigns.Items[listvDitchDesigns.SelectedIndex].ToString() : null;
             var textx = changedTextBox.Text;
-            // The new name goes to the design at the selected index. The TextBox is only read for
-            // its text.
-            SQ2.UserProject.ListofDitchDesigns[listvDitchDesigns.SelectedIndex].Name = textx;
+            // The new name goes to the design bound to the edited TextBox through its DataContext.
+            var editedDesign = changedTextBox.DataContext as DitchDesignClass;
+            if (editedDesign != null)
+            {
+                editedDesign.Name = textx;
+            }
         }
         private void buttonDitchDesignDesign_Click(object sender, RoutedEventArgs e)
         {
