@@ -69,11 +69,13 @@ namespace StormQ2_Dev2
             energybalanceDesign.EnergyBalanceName = (SQ2.UserProject.ListofEnergyBalances != null) ? "Energy Balance #" + (SQ2.UserProject.ListofEnergyBalances.Count + 1).ToString() : "Energy Balance #" + 1.ToString();
             SQ2.UserProject.ListofEnergyBalances.Add(energybalanceDesign);
             listvEnergyBalanceDesigns.ItemsSource = SQ2.UserProject.ListofEnergyBalances;
-            listvEnergyBalanceDesigns.SelectedIndex = SQ2.UserProject.ListofEnergyBalances.Count - 1;
-            // These are cleared after the new design is selected so it starts with no hydrograph
-            // chosen. With the post-development combo at -1, Compute returns early.
+            // These are cleared before the new design is selected so it starts with no hydrograph
+            // chosen. With the post-development combo at -1, Compute returns early. The list is
+            // deselected first, so the combos' name bindings write no blanks into the old design.
+            listvEnergyBalanceDesigns.SelectedIndex = -1;
             comboPostdevelopmentHydrographs.SelectedIndex = -1;
             comboPredevelopmentHydrographs.SelectedIndex = -1;
+            listvEnergyBalanceDesigns.SelectedIndex = SQ2.UserProject.ListofEnergyBalances.Count - 1;
         }
 
         private void EnergyBalance_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -94,11 +96,11 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox tb = (TextBox)sender;
-            string Name = listvEnergyBalanceDesigns.Items[listvEnergyBalanceDesigns.SelectedIndex].ToString();
+            string Name = tb.DataContext.ToString();
             string NewName = tb.Text;
-            // The design to rename is picked by the list's selected index, not by the TextBox's
-            // own data item.
-            SQ2.UserProject.ListofEnergyBalances[listvEnergyBalanceDesigns.SelectedIndex].EnergyBalanceName = NewName;
+            // The design to rename is the TextBox's own data item, not the list's selected
+            // index.
+            ((EnergyBalanceClass)tb.DataContext).EnergyBalanceName = NewName;
         }
 
         private void ButtonRemoveEnergyBalanceDesign_Click(object sender, RoutedEventArgs e)
