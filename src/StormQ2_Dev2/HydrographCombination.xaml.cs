@@ -609,7 +609,7 @@ namespace StormQ2_Dev2
         private void Move_Down_Button_Click(object sender, RoutedEventArgs e)
         {
             int nSelected = listvCombinedHydrographs.SelectedIndex;
-            if (nSelected + 1 < UserProject.ListofCombinedHydrographs.Count)
+            if (nSelected > -1 && nSelected + 1 < UserProject.ListofCombinedHydrographs.Count)
             { // Ensure that the next item after isn't null.
                 HydrographCombinationClass temp = UserProject.ListofCombinedHydrographs[nSelected];
                 UserProject.ListofCombinedHydrographs.RemoveAt(nSelected);
