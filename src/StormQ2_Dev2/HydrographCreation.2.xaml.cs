@@ -92,6 +92,12 @@ namespace StormQ2_Dev2
                 // A=10, a=120, b=15, Tc=20 min, Qallow=5 gives sqrt(2400) − 15 = 33.99 min, or
                 // 0.567 hr.
                 DurationCriticalStorm = (Math.Sqrt((2 * CValue * DrainageArea * aCoefficient * (bCoefficient - ((TC * 60) / 4))) / AllowableOutflow) - bCoefficient) / 60;
+                if (double.IsNaN(DurationCriticalStorm))
+                {
+                    MessageBox.Show("Computed duration is undefined (b coefficient must exceed time of concentration / 4). Please adjust input.");
+                    BadData();
+                    return;
+                }
                 // The stored strings are rounded for display; the calculation keeps the full
                 // doubles.
                 myHydrograph.CriticalStormDuration = DurationCriticalStorm.ToString("0.000");
@@ -619,12 +625,12 @@ namespace StormQ2_Dev2
                         {
                             // Measured and Basef are reset for each sample, so a time outside a
                             // series' range reads as 0.
-                            if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][0]) < Convert.ToDouble(j) * t_step && Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i + 1][0]) > Convert.ToDouble(j) * t_step)
+                            if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][0]) < (t_start + Convert.ToDouble(j) * t_step) && Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i + 1][0]) > (t_start + Convert.ToDouble(j) * t_step))
                             {
                                 //Interpolate value if not found
-                                Measured = linear(Convert.ToDouble(j) * t_step, Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i + 1][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][1]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i + 1][1]));
+                                Measured = linear((t_start + Convert.ToDouble(j) * t_step), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i + 1][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][1]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i + 1][1]));
                             }
-                            else if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][0]) == Convert.ToDouble(j) * t_step)
+                            else if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][0]) == (t_start + Convert.ToDouble(j) * t_step))
                             {
                                 Measured = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydrographIndex].Ordinates.Rows[i][1]);
                             }
@@ -632,11 +638,11 @@ namespace StormQ2_Dev2
 
                         for (int i = 0; i < SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows.Count - 1; i++)
                         {
-                            if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][0]) < Convert.ToDouble(j) * t_step && Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i + 1][0]) > Convert.ToDouble(j) * t_step)
+                            if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][0]) < (t_start + Convert.ToDouble(j) * t_step) && Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i + 1][0]) > (t_start + Convert.ToDouble(j) * t_step))
                             {
-                                Basef = linear(Convert.ToDouble(j) * t_step, Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i + 1][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][1]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i + 1][1]));
+                                Basef = linear((t_start + Convert.ToDouble(j) * t_step), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i + 1][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][1]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i + 1][1]));
                             }
-                            else if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][0]) == Convert.ToDouble(j) * t_step)
+                            else if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][0]) == (t_start + Convert.ToDouble(j) * t_step))
                             {
                                 Basef = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydrographIndex].Ordinates.Rows[i][1]);
                             }
@@ -649,7 +655,7 @@ namespace StormQ2_Dev2
                             AdjustedUV = 0;
                         }
                         //UH value to be back calcualted later
-                        ConvoTable.Rows.Add(Convert.ToDouble(j) * t_step, Measured, Basef, AdjustedUV, null);
+                        ConvoTable.Rows.Add(t_start + Convert.ToDouble(j) * t_step, Measured, Basef, AdjustedUV, null);
 
                     }
                     //Calculate Volume of the hydrograph
