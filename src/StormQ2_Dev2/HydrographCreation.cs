@@ -276,7 +276,7 @@ namespace StormQ2_Dev2
                     }
                     // Runoff depth Q = (P - 0.2S)² / (P + 0.8S). Example: P 3.0 and S 2.5 give
                     // 2.5² / 5.0 = 1.25 in.
-                    dummyRunoff = Math.Pow(dummyPass - (0.2 * initialAbstraction), 2) / (dummyPass + 0.8 * initialAbstraction);
+                    dummyRunoff = dummyPass > 0.2 * initialAbstraction ? Math.Pow(dummyPass - (0.2 * initialAbstraction), 2) / (dummyPass + 0.8 * initialAbstraction) : 0.0;
                     UnifiedTables[h].Rows[i][5] = dummyRunoff;
 
                     // The entered Tc and Tt stay in columns 6 and 8, and the grid values used for
