@@ -1043,10 +1043,11 @@ namespace StormQ2_Dev2
                                 // (2.5)² / (2.5 + 2.5) = 1.25 in.
                                 AccumulatedRunoff = (Math.Pow((AccumulatedRainfall - Ia), 2)) / ((AccumulatedRainfall - Ia) + S);
 
-                                // No runoff increment is counted while rainfall is below the
+                                // No runoff is counted while rainfall is below the
                                 // threshold.
                                 if (AccumulatedRainfall < eqToTime)
                                 {
+                                    AccumulatedRunoff = 0;
                                     discharge = 0;
                                 }
                                 else
@@ -1068,6 +1069,7 @@ namespace StormQ2_Dev2
                                 AccumulatedRunoff = (Math.Pow((AccumulatedRainfall - Ia), 2)) / ((AccumulatedRainfall - Ia) + S);
                                 if (AccumulatedRainfall < eqToTime)
                                 {
+                                    AccumulatedRunoff = 0;
                                     discharge = 0;
                                 }
                                 else
@@ -1177,7 +1179,7 @@ namespace StormQ2_Dev2
                         {
                             for (int j = 0; j < TabulatedRainfall.Rows.Count; j++)
                             {
-                                ComputeOrdinates.Rows[i - TabulatedRainfall.Rows.Count + j][0] = TabulatedRainfall.Rows[j][4];
+                                ComputeOrdinates.Rows[i - TabulatedRainfall.Rows.Count + 1 + j][0] = TabulatedRainfall.Rows[j][4];
                             }
                         }
 
