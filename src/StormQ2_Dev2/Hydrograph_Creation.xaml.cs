@@ -430,7 +430,7 @@ namespace StormQ2_Dev2
                 }
                 else if (time > durationHours)
                 {
-                    flow = linear(time, durationHours, durationHours + tcHours, peakFlow, 0d);
+                    flow = Math.Max(0d, linear(time, durationHours, durationHours + tcHours, peakFlow, 0d));
                 }
                 unitHydrograph.Rows.Add(time, flow);
             }
