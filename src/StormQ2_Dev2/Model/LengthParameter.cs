@@ -84,7 +84,7 @@ namespace StormQ2_Dev2.Model
                         PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("UserEnteredValue"));
                     }
                     else
-                    { UserEnteredValue = null; }
+                    { ConvertTimeandSave(value); }
                 }
             } 
         }
