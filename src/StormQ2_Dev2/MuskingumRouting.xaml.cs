@@ -40,6 +40,12 @@ namespace StormQ2_Dev2
             InitializeComponent();
             listvChannelRoutings.ItemsSource = SQ2.UserProject.ListofChannelRoutings;
             SQ2.UserProject.ListofChannelRoutings.CollectionChanged += OnCollectionChanged;
+            Closed += (s, args) =>
+            {
+                SQ2.UserProject.ListofChannelRoutings.CollectionChanged -= OnCollectionChanged;
+                foreach (ChannelRoutingClass item in SQ2.UserProject.ListofChannelRoutings)
+                    item.PropertyChanged -= MyType_PropertyChanged;
+            };
             comboInflowHydrographs.ItemsSource = SQ2.UserProject.ListofGlobalHydrographs;
             scb_Manning.MyItemsSource = SQ2.UserProject.ManningChannelEntries;
             // Setting the selection already raises SelectionChanged, which routes, so the explicit
@@ -591,6 +597,7 @@ namespace StormQ2_Dev2
 
             double hydrographPeak = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[comboInflowHydrographs.SelectedIndex].Peak);
             double Q0, V0;
+            if (WedgeCoeff == 0) { Bad_Data(); return; }
             // Peak 100 cfs, coefficient 0.25, m = 1.25 and L = 5000 ft give 400, then 400^0.8 ≈
             // 120.7, then 100/120.7 ≈ 0.829, then Km = 5000/1.25/0.829/3600 ≈ 1.34 h.
             double V02 = hydrographPeak / WedgeCoeff;
@@ -1199,7 +1206,8 @@ namespace StormQ2_Dev2
             {
                 // Muskingum-Cunge derives its own x, so the stored wedge coefficient is reset to
                 // zero.
-                SQ2.UserProject.ListofChannelRoutings[listvChannelRoutings.SelectedIndex].WedgeCoefficient = "0.0";
+                if (listvChannelRoutings.SelectedIndex >= 0)
+                    SQ2.UserProject.ListofChannelRoutings[listvChannelRoutings.SelectedIndex].WedgeCoefficient = "0.0";
                 tabChannelOutput.SelectedIndex = 0;
             }
 
@@ -1279,7 +1287,7 @@ namespace StormQ2_Dev2
         {
             int indexToMove = listvChannelRoutings.SelectedIndex;
 
-            if (indexToMove + 1 < SQ2.UserProject.ListofChannelRoutings.Count)
+            if (indexToMove >= 0 && indexToMove + 1 < SQ2.UserProject.ListofChannelRoutings.Count)
             {
                 ChannelRoutingClass temp = SQ2.UserProject.ListofChannelRoutings[indexToMove];
                 SQ2.UserProject.ListofChannelRoutings.RemoveAt(indexToMove);
