@@ -108,7 +108,7 @@ namespace StormQ2_Dev2
             {
                 if (y <= 0.48 * D)
                 {
-                    dy = 0.48 * Math.Pow(D, 2) * Math.Sqrt(g * D) * Math.Pow(y / D, 1.9);
+                    dy = 0.48 * Math.Pow(D, 2) * Math.Sqrt(g * D) * Math.Pow(Math.Max(y, 0) / D, 1.9);
                     dyerror = 0.00000001;
                 }
                 else if (y > 0.48 * D && y < 0.52 * D)
