@@ -151,6 +151,9 @@ namespace StormQ2_Dev2
             // For example, 100 to 105 ft by 0.25 gives N = 20 and 21 steps. Convert.ToInt32 rounds
             // a fractional quotient to the nearest integer, with ties going to even.
             int N = Convert.ToInt32((stopEl - startEl) / increment);
+            // QSum, Q, QSumControls, QSumSpillway and CulvertDischarge hold 1500 steps, so a
+            // larger count is flagged on the group like the other rating curve parameters.
+            if (N >= QSum.Length && !IsValid(N, grpElevationList, "Rating Curve Parameters", "Number of Intervals", 0, QSum.Length - 1)) return;
             PipeDepthAreaPerimeter.Rows.Clear();
             if (SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].IsOutletStructureChecked == true)
             {
