@@ -757,13 +757,13 @@ namespace StormQ2_Dev2
                 }
                 else if (DRCPosition >= 1)
                 {
-                    if (Q[DRCPosition - 1, StageNumber] > Q0fullflow)
+                    if (Q[StageNumber + 1, DRCPosition - 1] > Q0fullflow)
                     {
                         Q0fullflow = D;
                     }
                     else
                     {
-                        Q0fullflow = 0.421 * Math.Pow(Q[DRCPosition - 1, StageNumber], 0.52) / Math.Pow(D, 0.3);
+                        Q0fullflow = 0.421 * Math.Pow(Q[StageNumber + 1, DRCPosition - 1], 0.52) / Math.Pow(D, 0.3);
 
                         if (Q0fullflow > D)
                         {
