@@ -53,7 +53,7 @@ namespace StormQ2_Dev2
                     Qlow = Qin;
                     if ((Qhigh - Qlow) < 0.0001)
                     {
-                        Qhigh = 1.02 * Qhigh;
+                        Qhigh = Math.Max(1.02 * Qhigh, 0.0001);
                     }
 
                     Qin = (Qhigh + Qlow) / 2.0;
