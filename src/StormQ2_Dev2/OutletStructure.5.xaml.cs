@@ -716,7 +716,7 @@ namespace StormQ2_Dev2
                 double Z = 0.0, ChezyC = 0.0;
                 for (var i = 1; i < PipeDepthAreaPerimeter.Rows.Count; i++)
                 {
-                    if ((QSumControls[Iteration] > Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i - 1][1])) && (QSumControls[Iteration] > Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i][1])))
+                    if ((QSumControls[Iteration] > Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i - 1][1])) && (QSumControls[Iteration] <= Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i][1])))
                     {
                         Z = linear(QSumControls[Iteration], Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i - 1][1]), Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i][1]), Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i - 1][2]), Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i][2]));
                         OutfallPipePerimeter = linear(QSumControls[Iteration], Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i - 1][1]), Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i][1]), Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i - 1][3]), Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i][3]));
@@ -726,7 +726,7 @@ namespace StormQ2_Dev2
 
                 if (Z > 0.0)
                 {
-                    ChezyC = OutfallPipePerimeter / Z;
+                    ChezyC = Z / OutfallPipePerimeter;
                 }
                 else
                 {
