@@ -24,6 +24,7 @@ namespace StormQ2_Dev2
             {
                 Qhigh = 200;
                 Qin = 25;
+                Determine_Upstream_Depth_Guess = StandardStepComputeUpstreamDepth(TW, D, Qin, n, S, ke, L);
             }
 
             while (Math.Abs(Determine_Upstream_Depth_Guess - UpstreamElevation) > 0.004)
