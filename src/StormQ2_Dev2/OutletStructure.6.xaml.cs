@@ -37,6 +37,11 @@ namespace StormQ2_Dev2
             double UpperBasinLimit;
             double BasinIncrement;
            
+            if (lbOutletStructures.SelectedIndex < 0)
+            {
+                return;
+            }
+
             if (double.TryParse(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].MinimumElevation, out double minimumElevation) &&
                 double.TryParse(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].MaximumElevation, out double maximumElevation) &&
                 double.TryParse(SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].RoutingInterval, out double routingInterval))
@@ -58,11 +63,11 @@ namespace StormQ2_Dev2
                 return;
             }
 
-            // These fixed limits set the elevation column of the rating table, not the entered
-            // minimum and maximum elevations.
-            LowerBasinLimit = 100;
-            UpperBasinLimit = 110;
-            BasinIncrement = 0.1;
+            // These limits set the elevation column of the rating table from the entered
+            // minimum and maximum elevations and routing interval.
+            LowerBasinLimit = minimumElevation;
+            UpperBasinLimit = maximumElevation;
+            BasinIncrement = routingInterval;
             
             // Nothing is computed or drawn unless an outlet structure is selected.
             if (lbOutletStructures.SelectedIndex > (-1))
@@ -267,6 +272,7 @@ namespace StormQ2_Dev2
                 var NumberofPasses = Convert.ToInt32((BasinMaximumElevation - BasinMinimumElevation) / BasinRoutingInterval);
                 //Start at the lower tailwater limit. Increment by 0.1
 
+                IsEnabled = false;
                 for (double TailwaterElevation = 100; TailwaterElevation < 110.1; TailwaterElevation += 0.1)
                 {
                     // The upper bound is inclusive, so NumberofPasses + 1 elevations are computed
@@ -281,9 +287,9 @@ namespace StormQ2_Dev2
                             // Steps 0 to NumberofPasses map to 0 to 100 percent.
                             pbProgress.Value = Convert.ToDouble(i) / Convert.ToDouble(NumberofPasses) * 100;
                             // Waits on an empty ApplicationIdle operation so WPF can render the
-                            // progress bar mid-loop, since this loop runs on the UI thread. Other
-                            // queued input is handled during the wait, so UI handlers can run
-                            // while the computation is in progress.
+                            // progress bar mid-loop, since this loop runs on the UI thread. The
+                            // window is disabled during the computation, so input to it is not
+                            // acted on while the computation is in progress.
                             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(delegate { })).Wait();
                         }
 
@@ -416,11 +422,10 @@ namespace StormQ2_Dev2
                         SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ElevationDischargeTable.Columns[5].ColumnName = "CulvertControl";
                         SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ElevationDischargeTable.Columns[6].ColumnName = "TailwaterElevation";
 
-                        // Rows always run from 100 to 110 in 0.1 steps. The extra .01 keeps 110
-                        // itself despite drift from adding 0.1 repeatedly, giving 101 rows, so
-                        // QSumControls, QSumSpillway, Q and CulvertDischarge are read at indices 0
-                        // to 100.
-                        for (double BasinELEV = LowerBasinLimit; BasinELEV < UpperBasinLimit + .01; BasinELEV += BasinIncrement)
+                        // Rows run from the minimum elevation in routing-interval steps, one per
+                        // pass, giving NumberofPasses + 1 rows, so QSumControls, QSumSpillway, Q
+                        // and CulvertDischarge are read at indices 0 to NumberofPasses.
+                        for (double BasinELEV = LowerBasinLimit; x <= NumberofPasses; BasinELEV = LowerBasinLimit + x * BasinIncrement)
                         {
                             BasinWSElevation = BasinELEV.ToString("N3");
                             var Control = (QSumControls[x]).ToString("N3");
@@ -573,6 +578,7 @@ namespace StormQ2_Dev2
                         System.Threading.Thread.Sleep(50);
                     }
                 }
+                IsEnabled = true;
             }
         }
 
