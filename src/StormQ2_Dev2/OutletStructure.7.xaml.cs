@@ -78,7 +78,7 @@ namespace StormQ2_Dev2
 
                     // When the selected hydrograph is the last one, there is nothing after it to
                     // update.
-                    if (((SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].RoutedHydrographs.Count - 1)) > (RoutedHydrographs.SelectedIndex))
+                    if ((RoutedHydrographs.SelectedIndex >= 0) && (((SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].RoutedHydrographs.Count - 1)) > (RoutedHydrographs.SelectedIndex)))
                     {
                         for (int i = (RoutedHydrographs.SelectedIndex + 1); i < SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].RoutedHydrographs.Count; i++)
                         {
