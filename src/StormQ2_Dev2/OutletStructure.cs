@@ -12,8 +12,8 @@ namespace StormQ2_Dev2
             double dc = CriticalDepth(Qin, n, S, D);
             double dn = NormalDepthfromFlow(Qin, n, S, D);
             // m is the outlet depth capped at the diameter, so a submerged outlet is classified as
-            // a full barrel. m is used only for the profile label and the geometry branch, never
-            // as the start depth.
+            // a full barrel. m is used only for the profile label and the above-half-full outlet
+            // geometry, never as the start depth.
             double m = Outlety;
             if (m > D)
             {
@@ -137,17 +137,17 @@ namespace StormQ2_Dev2
                 StandardStep.Rows[rowNum]["T"] = D * System.Math.Sin(System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"]) / 2);
                 StandardStep.Rows[rowNum]["ApprD"] = System.Convert.ToDouble(StandardStep.Rows[rowNum]["A"]) / System.Convert.ToDouble(StandardStep.Rows[rowNum]["T"]);
             }
-            else if (0.5 * D < m && m <= D)
+            else if (0.5 * D < Outlety && Outlety < D)
             {
                 // Above half full, the angle is taken from the dry depth 2R - m measured down from
                 // the crown. P is the full circumference minus that dry arc. T = D sin(Theta/2) is
                 // the same for either angle.
                 y = (2 * R) - m;
                 StandardStep.Rows[rowNum]["Theta"] = 2 * System.Math.Acos((R - y) / R);
-                StandardStep.Rows[rowNum]["A"] = ((System.Math.PI * System.Math.Pow(R, 2)) - (System.Math.Pow(R, 2)
+                StandardStep.Rows[rowNum]["A"] = (System.Math.PI * System.Math.Pow(R, 2)) - (System.Math.Pow(R, 2)
                     * (System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"])
-                        - System.Math.Sin(System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"])))))
-                        / 2;
+                        - System.Math.Sin(System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"])))
+                        / 2);
                 StandardStep.Rows[rowNum]["P"] = 2 * System.Math.PI * R - R * System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"]);
                 StandardStep.Rows[rowNum]["T"] = D * System.Math.Sin(System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"]) / 2);
                 StandardStep.Rows[rowNum]["ApprD"] = System.Convert.ToDouble(StandardStep.Rows[rowNum]["A"]) / System.Convert.ToDouble(StandardStep.Rows[rowNum]["T"]);
@@ -210,14 +210,14 @@ namespace StormQ2_Dev2
                     StandardStep.Rows[rowNum]["T"] = D * System.Math.Sin(System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"]) / 2);
                     StandardStep.Rows[rowNum]["ApprD"] = System.Convert.ToDouble(StandardStep.Rows[rowNum]["A"]) / System.Convert.ToDouble(StandardStep.Rows[rowNum]["T"]);
                 }
-                else if (0.5 * D < m && m <= D)
+                else if (0.5 * D < System.Convert.ToDouble(StandardStep.Rows[rowNum]["y"]) && System.Convert.ToDouble(StandardStep.Rows[rowNum]["y"]) < D)
                 {
                     y = (2 * R) - System.Convert.ToDouble(StandardStep.Rows[rowNum]["y"]);
                     StandardStep.Rows[rowNum]["Theta"] = 2 * System.Math.Acos((R - y) / R);
-                    StandardStep.Rows[rowNum]["A"] = ((System.Math.PI * System.Math.Pow(R, 2)) - (System.Math.Pow(R, 2)
+                    StandardStep.Rows[rowNum]["A"] = (System.Math.PI * System.Math.Pow(R, 2)) - (System.Math.Pow(R, 2)
                         * (System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"])
-                            - System.Math.Sin(System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"])))))
-                            / 2;
+                            - System.Math.Sin(System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"])))
+                            / 2);
                     StandardStep.Rows[rowNum]["P"] = 2 * System.Math.PI * R - R * System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"]);
                     StandardStep.Rows[rowNum]["T"] = D * System.Math.Sin(System.Convert.ToDouble(StandardStep.Rows[rowNum]["Theta"]) / 2);
                     StandardStep.Rows[rowNum]["ApprD"] = System.Convert.ToDouble(StandardStep.Rows[rowNum]["A"]) / System.Convert.ToDouble(StandardStep.Rows[rowNum]["T"]);
