@@ -234,7 +234,7 @@ namespace StormQ2_Dev2
 
             // This needs a structure to be selected. Both grids show the same table instance, so
             // an edit in one shows in the other.
-            if (SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ElevationDischargeTable !=null)
+            if (lbOutletStructures.SelectedIndex >= 0 && SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ElevationDischargeTable !=null)
             {
                 dgRatingTable.ItemsSource = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ElevationDischargeTable;
                 dgRatingTableJr.ItemsSource = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ElevationDischargeTable;           
@@ -458,7 +458,7 @@ namespace StormQ2_Dev2
 
         private void buttonRemoveStage_Click(object sender, RoutedEventArgs e)
         {
-            if (lbStages.SelectedIndex >= 0)
+            if (lbStages.SelectedIndex >= 0 && lbOutletStructures.SelectedIndex >= 0)
             {
                 // User confirmation to perform this action.
                 if (System.Windows.MessageBox.Show("Deletion cannot be undone. Are you sure?", "Delete Confirmation", System.Windows.MessageBoxButton.YesNo) == MessageBoxResult.No)
@@ -518,6 +518,8 @@ namespace StormQ2_Dev2
                 Canvas.SetLeft(rect, 24);
                 Canvas.SetTop(rect, 13);
                 outletStructureManhole.Children.Add(rect);
+                // With no span between the elevations only the frame is drawn.
+                if (totalHeight <= 0) { return; }
 
                 //Ratio of the drawing height (330) to the stage values to draw graphic stages at proportional heights
                 double ratio = 330 / totalHeight;
