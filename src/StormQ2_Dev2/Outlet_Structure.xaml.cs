@@ -234,6 +234,7 @@ namespace StormQ2_Dev2
                     }
                 }
 
+                removerhg.Sort();
                 for (int i = removerhg.Count-1; i >= 0; i--)
                 {
                     SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].RoutedHydrographs.RemoveAt(removerhg[i]);
