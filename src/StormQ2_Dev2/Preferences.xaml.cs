@@ -129,8 +129,8 @@ namespace StormQ2_Dev2
                     // Both values are rounded to four decimals before they are stored, so
                     // -122.332071 becomes "-122.3321". Longitude is parsed and written before
                     // latitude.
-                    StormQ2_Dev2.Properties.Settings.Default.Longitude = Convert.ToDouble(lon).ToString("0.0000");
-                    StormQ2_Dev2.Properties.Settings.Default.Latitude = Convert.ToDouble(lat).ToString("0.0000");
+                    StormQ2_Dev2.Properties.Settings.Default.Longitude = Convert.ToDouble(lon, System.Globalization.CultureInfo.InvariantCulture).ToString("0.0000");
+                    StormQ2_Dev2.Properties.Settings.Default.Latitude = Convert.ToDouble(lat, System.Globalization.CultureInfo.InvariantCulture).ToString("0.0000");
                     if (StormQ2_Dev2.Properties.Settings.Default.Longitude != null && StormQ2_Dev2.Properties.Settings.Default.Latitude != null)
                     {
                         this.SetPushpin();
