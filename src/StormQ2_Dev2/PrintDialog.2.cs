@@ -57,7 +57,8 @@ namespace StormQ2_Dev2
                     // First throws when no component has this exact name, so every name string
                     // used in these checks must match an entry in
                     // HydrographPrintSettings.ComponentList.
-                    if (HydrographPrintSettings.ComponentList.First(item => item.ComponentName == "Hydrograph Details").IsSelected == true)
+                    bool detailsSelected = HydrographPrintSettings.ComponentList.First(item => item.ComponentName == "Hydrograph Details").IsSelected == true;
+                    if (detailsSelected || type == "TR-55")
                     {
                         // The triangular type is printed with the curvilinear summary. Because
                         // type itself is rewritten, it also takes the curvilinear branches for the
@@ -226,7 +227,7 @@ namespace StormQ2_Dev2
                                 break;
                         }
 
-                        for (int j = 0; j < Headers.Length; j++)
+                        for (int j = 0; detailsSelected && j < Headers.Length; j++)
                         {
                             // Label, "=" and value are separated by tabs so that the rows line up
                             // as label = value columns.
@@ -242,12 +243,9 @@ namespace StormQ2_Dev2
                         }
                     }
 
-                    // numSummaryTables and SummaryTablelabels are set only in the TR-55 case
-                    // above, and that case runs only when Hydrograph Details is selected. Both are
-                    // declared outside the hydrograph loop, so when that case has not run for this
-                    // hydrograph, this block reads whatever an earlier hydrograph left there. On
-                    // the first hydrograph that is zero and an empty list, which prints no storm
-                    // pages.
+                    // numSummaryTables and SummaryTablelabels are set in the TR-55 case above,
+                    // which runs for every TR-55 hydrograph whether or not Hydrograph Details is
+                    // selected.
                     if (type == "TR-55")
                     {
                         //======= DEFINE USER INPUT TABLE =======
