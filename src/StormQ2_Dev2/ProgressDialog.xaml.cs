@@ -9,6 +9,7 @@ namespace StormQ2_Dev2
     {
         public ProgressDialog()
         {
+            InitializeComponent();
         }
     }
 }
