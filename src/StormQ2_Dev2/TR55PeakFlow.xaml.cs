@@ -496,13 +496,17 @@ namespace StormQ2_Dev2
 			TextBox EditableText = (TextBox)sender; // This will get a refernce to the TextBox
 
 			//This is the original data before change
-			var WellVar = listvTR55Peaks.Items[listvTR55Peaks.SelectedIndex].ToString();
+			var WellVar = EditableText.DataContext?.ToString();
 
 			//This is the EditableText textbox inside of the list
 			var value = EditableText.Text;
 
 			//Modify and Set TR-55 peak "Name"
-			SQ2.UserProject.ListofTR55Peaks[listvTR55Peaks.SelectedIndex].Name = value;
+			TR55PeakClass editedPeak = EditableText.DataContext as TR55PeakClass;
+			if (editedPeak != null)
+			{
+				editedPeak.Name = value;
+			}
 		}
 
 		private void cb_input_PeakInflow_KeyUp(object sender, KeyEventArgs e)
@@ -514,6 +518,9 @@ namespace StormQ2_Dev2
 		{
 
 			if (e.Key != Key.Return)
+				return;
+
+			if (listvTR55Peaks.SelectedIndex < 0)
 				return;
 
 			// Recompute peaks
@@ -547,7 +554,7 @@ namespace StormQ2_Dev2
 			ComboBox SelectionCombo = (ComboBox)sender;
 			int temp_index = SelectionCombo.SelectedIndex;
 
-			System.Windows.MessageBox.Show(SelectionCombo.SelectedIndex.ToString());
+			System.Diagnostics.Debug.WriteLine(SelectionCombo.SelectedIndex.ToString());
 
 			if (temp_index > -1)
 			{
