@@ -462,8 +462,9 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             string input = ((TextBox)sender).Text;
-            // Writes to the selected path, not necessarily the one whose TextBox lost focus.
-            SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimeName = input;
+            // Writes to the path whose row holds the TextBox that lost focus.
+            TravelTimeListClass travelTimeRow = ((TextBox)sender).DataContext as TravelTimeListClass;
+            if (travelTimeRow != null) { travelTimeRow.TravelTimeName = input; }
         }
         #region "Add segment methods..."
         private void mnu_TraveTimeSegments_Click(object sender, RoutedEventArgs e)
@@ -663,7 +664,7 @@ namespace StormQ2_Dev2
             if (MessageBox.Show("Deletion cannot be undone. Are you sure?", "Delete Confirmation", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 //Make sure the index is > 0
-                if (SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.Count > 0)
+                if (SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes != null && SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.Count > 0)
                 {
                     // Mirrors LbListofTt_KeyDown: the previous segment is selected, the next one
                     // when the first is removed, and nothing when the list becomes empty.
@@ -748,6 +749,11 @@ namespace StormQ2_Dev2
             if (nadata != null)
             {
                 string nadataIntensity = GetCSV(urlNOAAIntensity);
+                if (nadataIntensity == null)
+                {
+                    MessageBox.Show("The NOAA Precipitation Frequency Data Server (PFDS) site could not be contacted. This computer may not be able to access the internet, or the NOAA site may temporarily be down.", "NOAA Site Unreachable", MessageBoxButton.OK, MessageBoxImage.Stop);
+                    return;
+                }
                 string[] aridfdata = nadata.Split(new string[] { "PRECIPITATION FREQUENCY ESTIMATES" }, StringSplitOptions.None);
                 // Text before the marker that starts with "result" is treated as a location
                 // outside the study area. This check returns before the tables are cleared, so the
@@ -1115,7 +1121,7 @@ namespace StormQ2_Dev2
         private void Move_Down_Button_Click(object sender, RoutedEventArgs e)
         {
             int index = listviewTravelTimes.SelectedIndex;
-            if (index + 1 < SQ2.UserProject.ListofTravelTimes.Count)
+            if (index >= 0 && index + 1 < SQ2.UserProject.ListofTravelTimes.Count)
             {
                 TravelTimeListClass travelTimeListClass = SQ2.UserProject.ListofTravelTimes[index];
                 SQ2.UserProject.ListofTravelTimes.RemoveAt(index);
@@ -1133,6 +1139,8 @@ namespace StormQ2_Dev2
                 // ListView.
                 SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.RemoveAt(index);
                 SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.Insert(index - 1, TravelTime);
+                LbListofTt.ItemsSource = null;
+                LbListofTt.ItemsSource = SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes;
                 LbListofTt.SelectedIndex = index - 1;
             }
         }
@@ -1144,6 +1152,8 @@ namespace StormQ2_Dev2
                 TravelTimeListClass.TravelTimeClass TravelTime = SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes[index];
                 SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.RemoveAt(index);
                 SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.Insert(index + 1, TravelTime);
+                LbListofTt.ItemsSource = null;
+                LbListofTt.ItemsSource = SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes;
                 LbListofTt.SelectedIndex = index + 1;
             }
         }
