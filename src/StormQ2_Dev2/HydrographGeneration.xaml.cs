@@ -2196,7 +2196,7 @@ namespace StormQ2_Dev2
             // reflects the last hydrograph in the collection
             // The user may have pushed the button 
             // accidentally. Ignore this request:
-            if ((currentIndex + 1) < SQ2.UserProject.ListofHydrographs.Count)
+            if (currentIndex > -1 && (currentIndex + 1) < SQ2.UserProject.ListofHydrographs.Count)
             {
 
                 // Save the current hydrograph.

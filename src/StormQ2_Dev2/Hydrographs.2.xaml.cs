@@ -1207,7 +1207,7 @@ namespace StormQ2_Dev2
         private void Move_Down_Button_Click(object sender, RoutedEventArgs e)
         {
             var index = this.listvHydrographs.SelectedIndex;
-            if (index + 1 < SQ2.UserProject.ListofHydrographs.Count)
+            if (index >= 0 && index + 1 < SQ2.UserProject.ListofHydrographs.Count)
             {
                 var itemToMove = SQ2.UserProject.ListofHydrographs[index];
                 SQ2.UserProject.ListofHydrographs.RemoveAt(index);

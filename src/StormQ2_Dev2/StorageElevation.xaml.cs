@@ -1596,7 +1596,7 @@ namespace StormQ2_Dev2
         void Move_Down_Button_Click(object sender, RoutedEventArgs e)
         {
             int currentIndex = listvElevationStorage.SelectedIndex;
-            if (currentIndex + 1 < SQ2.UserProject.ListofElevationStorages.Count)
+            if (currentIndex >= 0 && currentIndex + 1 < SQ2.UserProject.ListofElevationStorages.Count)
             {
                 ElevationStorageClass ESClass = SQ2.UserProject.ListofElevationStorages[currentIndex];
                 SQ2.UserProject.ListofElevationStorages.RemoveAt(currentIndex);

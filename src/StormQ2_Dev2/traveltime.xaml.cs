@@ -1147,7 +1147,7 @@ namespace StormQ2_Dev2
         private void Move_Down_Button_Click_Segments(object sender, RoutedEventArgs e)
         {
             int index = LbListofTt.SelectedIndex;
-            if (index + 1 < SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.Count)
+            if (index >= 0 && index + 1 < SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.Count)
             {
                 TravelTimeListClass.TravelTimeClass TravelTime = SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes[index];
                 SQ2.UserProject.ListofTravelTimes[listviewTravelTimes.SelectedIndex].TravelTimes.RemoveAt(index);
