@@ -487,10 +487,9 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             var text = (TextBox)sender;
-            var parent = listvWeightings.Items[listvWeightings.SelectedIndex].ToString();
 
             string comment = text.Text;
-            SQ2.UserProject.ListofWeightings[listvWeightings.SelectedIndex].Name = comment;
+            ((WeightingClass)text.DataContext).Name = comment;
         }
 
         private void sfdgvInputCN_CurrentCellActivated(object sender, CurrentCellActivatedEventArgs e)

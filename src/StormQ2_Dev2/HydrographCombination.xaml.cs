@@ -225,11 +225,10 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox textbox = (TextBox)sender;
-            string sCurString = listvCombinedHydrographs.Items[listvCombinedHydrographs.SelectedIndex].ToString();
             string strName = textbox.Text;
             // The new name is stored before Combine, so the output published to the global list
             // carries it.
-            UserProject.ListofCombinedHydrographs[listvCombinedHydrographs.SelectedIndex].CombinedHydrographName = strName;
+            ((HydrographCombinationClass)textbox.DataContext).CombinedHydrographName = strName;
             Combine();
         }
         /// <summary>

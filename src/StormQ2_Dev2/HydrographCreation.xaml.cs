@@ -196,16 +196,15 @@ namespace StormQ2_Dev2
         }
 
         /// <summary>
-        /// Assumes a hydrograph is selected. With SelectedIndex at -1 the Items indexer throws. The
-        /// edited text becomes that hydrograph's Name, and results are then recomputed.
+        /// The edited text becomes the Name of the hydrograph whose box lost focus, and results
+        /// are then recomputed.
         /// </summary>
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox tb = (TextBox)sender;
 
-            var ss = listvHydrographs.Items[listvHydrographs.SelectedIndex].ToString();
             var anotherTestString = tb.Text;
-            SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Name = anotherTestString;
+            ((HydrographClass)tb.DataContext).Name = anotherTestString;
 
             Compute();
         }

@@ -1768,11 +1768,9 @@ namespace StormQ2_Dev2
         {
             TextBox myBox = (TextBox)sender;
 
-            string HydrographName = listvHydrographs.Items[listvHydrographs.SelectedIndex].ToString();
-
             string myNewHydrographName = myBox.Text;
 
-            SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Name = myNewHydrographName;
+            ((HydrographClass)myBox.DataContext).Name = myNewHydrographName;
         }
 
         private void dgvUserHydrograph_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)

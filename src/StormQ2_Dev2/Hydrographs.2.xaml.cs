@@ -1021,10 +1021,9 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             var myTextBox = (System.Windows.Controls.TextBox)sender;
-            string formerName = listvHydrographs.Items[listvHydrographs.SelectedIndex].ToString();
             string newName = myTextBox.Text;
 
-            SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Name = newName;
+            ((HydrographClass)myTextBox.DataContext).Name = newName;
         }
 
         private void dgvUserHydrograph_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)

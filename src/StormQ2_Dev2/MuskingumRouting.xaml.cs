@@ -1182,7 +1182,7 @@ namespace StormQ2_Dev2
         {
             TextBox thisBox = (TextBox)sender;
             String txtType = thisBox.Text;
-            SQ2.UserProject.ListofChannelRoutings[listvChannelRoutings.SelectedIndex].ChannelRoutingName = txtType;
+            ((ChannelRoutingClass)thisBox.DataContext).ChannelRoutingName = txtType;
         }
         private void ChannelRouting_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {

@@ -129,15 +129,14 @@ namespace StormQ2_Dev2
         }
 
         /// <summary>
-        /// Writes the edited name to the entry at the list's current selection.
+        /// Writes the edited name to the entry whose box lost focus.
         /// </summary>
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             var fromEditableText = (TextBox)sender;
-            var origName = listvPeakFlow.Items[listvPeakFlow.SelectedIndex].ToString();
 
             var newName = fromEditableText.Text;
-            SQ2.UserProject.ListofDischargePeaks[listvPeakFlow.SelectedIndex].Name = newName;
+            ((DischargePeakClass)fromEditableText.DataContext).Name = newName;
         }
 
         /// <summary>

@@ -212,17 +212,15 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox TempTextBox = (TextBox)sender;
-            String Temp = listvElevationStorage.Items[listvElevationStorage.SelectedIndex].ToString();
             String NewValue = TempTextBox.Text;
-            SQ2.UserProject.ListofElevationStorages[listvElevationStorage.SelectedIndex].Name = NewValue;
+            ((ElevationStorageClass)TempTextBox.DataContext).Name = NewValue;
         }
 
         private void EditableTextVolume_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox TempTextBox = (TextBox)sender;
-            String Temp = listvVolumeEstimation.Items[listvVolumeEstimation.SelectedIndex].ToString();
             String NewValue = TempTextBox.Text;
-            SQ2.UserProject.ListofVolumeEstimations[listvVolumeEstimation.SelectedIndex].Name = NewValue;
+            ((VolumeEstimationClass)TempTextBox.DataContext).Name = NewValue;
         }
 
         private void rdoArea_Checked(object sender, RoutedEventArgs e)

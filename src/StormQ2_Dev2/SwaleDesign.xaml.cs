@@ -87,13 +87,13 @@ namespace StormQ2_Dev2
 
         /// <summary>
         /// The name binding is OneWay, so an edited name reaches the model only here. It is written
-        /// to the selected item.
+        /// to the item whose box lost focus.
         /// </summary>
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox control = (TextBox)sender;
             String pipeName = control.Text;
-            UserProject.ListofSwaleDesigns[this.listvSwaleDesigns.SelectedIndex].SwaleName = pipeName;
+            ((SwaleDesignClass)control.DataContext).SwaleName = pipeName;
         }
 
         /// <summary>
