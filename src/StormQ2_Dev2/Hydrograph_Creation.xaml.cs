@@ -149,8 +149,8 @@ namespace StormQ2_Dev2
                     var latitude = displayPointNodes[0].SelectSingleNode(".//rest:Latitude", nsmgr).InnerText;
                     var longitude = displayPointNodes[0].SelectSingleNode(".//rest:Longitude", nsmgr).InnerText;
                     // Coordinates are stored as strings rounded to four decimals.
-                    SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Longitude = Convert.ToDouble(longitude).ToString("0.0000");
-                    SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Latitude = Convert.ToDouble(latitude).ToString("0.0000");
+                    SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Longitude = Convert.ToDouble(longitude, System.Globalization.CultureInfo.InvariantCulture).ToString("0.0000");
+                    SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Latitude = Convert.ToDouble(latitude, System.Globalization.CultureInfo.InvariantCulture).ToString("0.0000");
                     if (SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Longitude != null && SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Latitude != null)
                     {
                         SetPushpin();

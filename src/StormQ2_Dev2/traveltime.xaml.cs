@@ -1028,7 +1028,7 @@ namespace StormQ2_Dev2
                     string lon = displayNodes[0].SelectSingleNode(".//rest:Longitude", nsmgr).InnerText;
                     try
                     {
-                        SetPushpin(Convert.ToDouble(lon), Convert.ToDouble(lat));
+                        SetPushpin(Convert.ToDouble(lon, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(lat, System.Globalization.CultureInfo.InvariantCulture));
                     }
                     catch (Exception e)
                     {
