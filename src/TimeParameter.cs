@@ -7,7 +7,7 @@ public class TimeParameter : System.ComponentModel.INotifyPropertyChanged
 
     /// <summary>
     /// Derived values, recomputed from EnteredValue and EnteredUnits whenever UserEnteredValue
-    /// changes while a listener is attached. With an unknown unit or a null value all three are 0.
+    /// changes. With an unknown unit or a null value all three are 0.
     /// </summary>
     public double Hours, Minutes, Seconds;
     /// <summary>
@@ -149,10 +149,8 @@ public class TimeParameter : System.ComponentModel.INotifyPropertyChanged
                 }
                 else
                 {
-                    // With no listener the value is reset: this re-enters the setter once with
-                    // null, and the guard then stops the recursion. The field therefore ends null
-                    // whenever nothing is subscribed.
-                    UserEnteredValue = null;
+                    // With no listener the value is kept and converted all the same.
+                    ConvertTimeandSave(value);
                 }
             }
         }
