@@ -41,6 +41,15 @@ namespace StormQ2_Dev2
             // hydrographs or distributions recompute the plot.
             SQ2.UserProject.ListofHydrographs.CollectionChanged += this.OnCollectionChanged;
             SQ2.UserProject.RainfallDistributions.CollectionChanged += this.OnCollectionChangedRainfallDist;
+            Closed += (s, args) =>
+            {
+                SQ2.UserProject.ListofHydrographs.CollectionChanged -= this.OnCollectionChanged;
+                SQ2.UserProject.RainfallDistributions.CollectionChanged -= this.OnCollectionChangedRainfallDist;
+                foreach (HydrographClass item in SQ2.UserProject.ListofHydrographs)
+                    item.PropertyChanged -= this.MyType_PropertyChanged;
+                foreach (StormDistribution item in SQ2.UserProject.RainfallDistributions)
+                    item.PropertyChanged -= this.MyType_PropertyChanged;
+            };
         }
 
         private void OnCollectionChangedRainfallDist(object sender, NotifyCollectionChangedEventArgs e)

@@ -74,10 +74,14 @@ namespace StormQ2_Dev2
             // loaded. The code below touches named controls, which exist only after this call.
             InitializeComponent();
 
-            // Subscribed to the project collections and never unsubscribed in this file, so the
-            // handlers run for as long as those collections hold this window.
+            // Subscribed to the project collections until the window closes.
             SQ2.UserProject.ListofOutletStructures.CollectionChanged += OnCollectionChanged;
             SQ2.UserProject.ListofGlobalHydrographs.CollectionChanged += OnGHCollectionChanged;
+            Closed += (s, args) =>
+            {
+                SQ2.UserProject.ListofOutletStructures.CollectionChanged -= OnCollectionChanged;
+                SQ2.UserProject.ListofGlobalHydrographs.CollectionChanged -= OnGHCollectionChanged;
+            };
 
             lbOutletStructures.ItemsSource = SQ2.UserProject.ListofOutletStructures;
 

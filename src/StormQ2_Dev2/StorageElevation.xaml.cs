@@ -47,6 +47,14 @@ namespace StormQ2_Dev2
             SQ2.UserProject.ListofElevationStorages.CollectionChanged += OnCollectionChanged;
             SQ2.UserProject.ListofVolumeEstimations.CollectionChanged += OnVolumeCollectionChanged;
             SQ2.UserProject.ListofGlobalHydrographs.CollectionChanged += OnHydrographsCollectionChanged;
+            Closed += (s, args) =>
+            {
+                SQ2.UserProject.ListofElevationStorages.CollectionChanged -= OnCollectionChanged;
+                SQ2.UserProject.ListofVolumeEstimations.CollectionChanged -= OnVolumeCollectionChanged;
+                SQ2.UserProject.ListofGlobalHydrographs.CollectionChanged -= OnHydrographsCollectionChanged;
+                foreach (GlobalHydrograph hydrograph in SQ2.UserProject.ListofGlobalHydrographs)
+                    hydrograph.PropertyChanged -= MyHydrograph_PropertyChanged;
+            };
             comboPostDevHydrograph.ItemsSource = SQ2.UserProject.ListofGlobalHydrographs;
             comboPreDevHydrograph.ItemsSource = SQ2.UserProject.ListofGlobalHydrographs;
 
