@@ -526,7 +526,7 @@ namespace StormQ2_Dev2
                 // Low-head band: a power law in the head ratio, with no iteration.
                 if (HeadDifferential <= 0.48 * PipeWidth)
                 {
-                    QOGuess = (0.48) * Math.Pow(PipeWidth, 2.0) * Math.Sqrt(g * PipeWidth) * Math.Pow(HeadDifferential / PipeWidth, 1.9);
+                    QOGuess = (0.48) * Math.Pow(PipeWidth, 2.0) * Math.Sqrt(g * PipeWidth) * Math.Pow(Math.Max(HeadDifferential, 0) / PipeWidth, 1.9);
                     F = 0.00000001;
                 }
                 else if ((HeadDifferential > 0.48 * PipeWidth) & (HeadDifferential < 0.52 * PipeWidth))
