@@ -18,7 +18,7 @@ using StormQ2_Dev2.Utilities;
 namespace StormQ2_Dev2
 {
     /// <summary>
-    /// Interaction logic for PrintWindow2.xaml
+    /// Print dialog: component and item order, the PDF document, its header and its cover.
     /// </summary>
     public partial class PrintDialog : Window
     {
