@@ -87,7 +87,6 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             var changedTextBox = (TextBox)sender;
-            var headerrow = listvDitchDesigns.SelectedIndex > -1 ? listvDitchDesigns.Items[listvDitchDesigns.SelectedIndex].ToString() : null;
             var textx = changedTextBox.Text;
             // The new name goes to the design bound to the edited TextBox through its DataContext.
             var editedDesign = changedTextBox.DataContext as DitchDesignClass;

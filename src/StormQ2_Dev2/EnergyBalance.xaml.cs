@@ -96,7 +96,6 @@ namespace StormQ2_Dev2
         private void EditableText_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox tb = (TextBox)sender;
-            string Name = tb.DataContext.ToString();
             string NewName = tb.Text;
             // The design to rename is the TextBox's own data item, not the list's selected
             // index.

@@ -495,9 +495,6 @@ namespace StormQ2_Dev2
 		{
 			TextBox EditableText = (TextBox)sender; // This will get a refernce to the TextBox
 
-			//This is the original data before change
-			var WellVar = EditableText.DataContext?.ToString();
-
 			//This is the EditableText textbox inside of the list
 			var value = EditableText.Text;
 
