@@ -236,11 +236,11 @@ namespace StormQ2_Dev2
             }
 
             double endThird = 0;
-            double dummyCN = 0;
+            double curveNumber = 0;
+            double potentialRetention = 0;
             double initialAbstraction = 0;
-            double dummyIAP = 0;
-            double dummyRunoff = 0;
-            double dummyPass = 0;
+            double runoff = 0;
+            double rainfall = 0;
 
             for (int h = 0; h < UnifiedTables.Count; h++)
             {
@@ -252,32 +252,31 @@ namespace StormQ2_Dev2
                     UnifiedTables[h].Rows[i][1] = Convert.ToDouble(_ProjectController.UserInputTR55.Rows[i][1]);
                     UnifiedTables[h].Rows[i][2] = Convert.ToDouble(_ProjectController.UserInputTR55.Rows[i][2]);
 
-                    dummyCN = Convert.ToDouble(_ProjectController.UserInputTR55.Rows[i][2]);
-                    // Despite its name, initialAbstraction holds the potential retention S =
-                    // 1000/CN - 10, and dummyIAP is the initial abstraction Ia = 0.2·S. Example:
-                    // CN 80 gives S 2.5 in and Ia 0.5 in.
-                    initialAbstraction = (1000.0 / dummyCN) - 10.0;
-                    dummyIAP = 0.2 * initialAbstraction;
+                    curveNumber = Convert.ToDouble(_ProjectController.UserInputTR55.Rows[i][2]);
+                    // potentialRetention is S = 1000/CN - 10, and initialAbstraction is Ia = 0.2·S.
+                    // Example: CN 80 gives S 2.5 in and Ia 0.5 in.
+                    potentialRetention = (1000.0 / curveNumber) - 10.0;
+                    initialAbstraction = 0.2 * potentialRetention;
                     UnifiedTables[h].Rows[i][4] = Convert.ToDouble(TheRainFalls[h]); ;
-                    dummyPass = Convert.ToDouble(TheRainFalls[h]);
+                    rainfall = Convert.ToDouble(TheRainFalls[h]);
                     // Ia/P is clamped to 0.1–0.5. Example: Ia 0.5 with P 3.0 gives 0.167, which is
                     // kept as is; with P 0.8 the ratio is 0.625 and is stored as 0.5.
-                    if (dummyIAP / dummyPass >= 0.1 && dummyIAP / dummyPass <= 0.5)
+                    if (initialAbstraction / rainfall >= 0.1 && initialAbstraction / rainfall <= 0.5)
                     {
-                        UnifiedTables[h].Rows[i][3] = dummyIAP / dummyPass;
+                        UnifiedTables[h].Rows[i][3] = initialAbstraction / rainfall;
                     }
-                    else if (dummyIAP / dummyPass < 0.1)
+                    else if (initialAbstraction / rainfall < 0.1)
                     {
                         UnifiedTables[h].Rows[i][3] = 0.1;
                     }
-                    else if (dummyIAP / dummyPass > 0.5)
+                    else if (initialAbstraction / rainfall > 0.5)
                     {
                         UnifiedTables[h].Rows[i][3] = 0.5;
                     }
                     // Runoff depth Q = (P - 0.2S)² / (P + 0.8S). Example: P 3.0 and S 2.5 give
                     // 2.5² / 5.0 = 1.25 in.
-                    dummyRunoff = dummyPass > 0.2 * initialAbstraction ? Math.Pow(dummyPass - (0.2 * initialAbstraction), 2) / (dummyPass + 0.8 * initialAbstraction) : 0.0;
-                    UnifiedTables[h].Rows[i][5] = dummyRunoff;
+                    runoff = rainfall > 0.2 * potentialRetention ? Math.Pow(rainfall - (0.2 * potentialRetention), 2) / (rainfall + 0.8 * potentialRetention) : 0.0;
+                    UnifiedTables[h].Rows[i][5] = runoff;
 
                     // The entered Tc and Tt stay in columns 6 and 8, and the grid values used for
                     // the lookup go to columns 7 and 9.

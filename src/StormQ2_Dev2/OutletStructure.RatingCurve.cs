@@ -25,9 +25,9 @@ namespace StormQ2_Dev2
         /// </summary>
         public void ComputeRatingCurve()
         {
-            // Despite its name, this holds the solved riser water level per elevation step, not a
-            // flow. It has 1500 slots, so N must stay below 1500.
-            double[] QSum = new double[1500];
+            // The solved riser water level per elevation step. It has 1500 slots, so N must stay
+            // below 1500.
+            double[] RiserWSPerStep = new double[1500];
             double tempRiserWS, Lo;
 
             // A SelectedIndex of -1 means nothing is selected. Returning here leaves the previous
@@ -151,9 +151,9 @@ namespace StormQ2_Dev2
             // For example, 100 to 105 ft by 0.25 gives N = 20 and 21 steps. Convert.ToInt32 rounds
             // a fractional quotient to the nearest integer, with ties going to even.
             int N = Convert.ToInt32((stopEl - startEl) / increment);
-            // QSum, Q, QSumControls, QSumSpillway and CulvertDischarge hold 1500 steps, so a
-            // larger count is flagged on the group like the other rating curve parameters.
-            if (N >= QSum.Length && !IsValid(N, grpElevationList, "Rating Curve Parameters", "Number of Intervals", 0, QSum.Length - 1)) return;
+            // RiserWSPerStep, Q, QSumControls, QSumSpillway and CulvertDischarge hold 1500 steps,
+            // so a larger count is flagged on the group like the other rating curve parameters.
+            if (N >= RiserWSPerStep.Length && !IsValid(N, grpElevationList, "Rating Curve Parameters", "Number of Intervals", 0, RiserWSPerStep.Length - 1)) return;
             PipeDepthAreaPerimeter.Rows.Clear();
             if (SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].IsOutletStructureChecked == true)
             {
@@ -291,13 +291,13 @@ namespace StormQ2_Dev2
                         // below the outfall invert. For example, a previous level of 101.40 with
                         // an invert of 100.00 gives 101.15. A previous level of 100.10 gives
                         // 100.10.
-                        if (QSum[K - 1]-.25 > outfallInvert)
+                        if (RiserWSPerStep[K - 1]-.25 > outfallInvert)
                         {
-                            LastGuessMax = QSum[K - 1] - .25;
+                            LastGuessMax = RiserWSPerStep[K - 1] - .25;
                         }
                         else
                         {
-                            LastGuessMax = QSum[K - 1];
+                            LastGuessMax = RiserWSPerStep[K - 1];
                         }
                         LastGuessMin = Haw;
                     }
@@ -314,7 +314,7 @@ namespace StormQ2_Dev2
                         counter = counter + 1;
 
                         // After 500 passes at one elevation step, a message box appears and the
-                        // loop ends. QSum[K] and Q[0, K] are not set for that step. Q and
+                        // loop ends. RiserWSPerStep[K] and Q[0, K] are not set for that step. Q and
                         // QSumControls keep what the last trial wrote.
                         if (counter > 500)
                         {
@@ -332,10 +332,10 @@ namespace StormQ2_Dev2
                             {
                                 Q[J, K] = 0;
                             }
-                            // QSum[K] feeds the bracket for step K + 1. Q[0, K] holds the same
-                            // level for the table's riser column, since Q uses slot 0 for this and
-                            // slots 1 to Stages.Count for the stages.
-                            QSum[K] = outfallInvert;
+                            // RiserWSPerStep[K] feeds the bracket for step K + 1. Q[0, K] holds
+                            // the same level for the table's riser column, since Q uses slot 0 for
+                            // this and slots 1 to Stages.Count for the stages.
+                            RiserWSPerStep[K] = outfallInvert;
                             G = 0.0001;
                             Q[0, K] = outfallInvert;
                         }
@@ -411,7 +411,7 @@ namespace StormQ2_Dev2
                                 {
                                     Q[J, K] = 0;
                                 }
-                                QSum[K] = Haw;
+                                RiserWSPerStep[K] = Haw;
                                 G = 0.0001;
                                 Q[0, K] = Haw;
                             }
@@ -419,7 +419,7 @@ namespace StormQ2_Dev2
                             {
                                 // No stage passes flow at this elevation, so the riser level stays
                                 // at the outfall invert.
-                                QSum[K] = outfallInvert;
+                                RiserWSPerStep[K] = outfallInvert;
                                 G = 0.0001;
                                 Q[0, K] = outfallInvert;
                             }
@@ -428,10 +428,10 @@ namespace StormQ2_Dev2
                                 StructureFlow = CulvertFlow(tempRiserWS, Haw, 1, K);
                                 // Converged once the culvert flow at the trial riser level matches
                                 // the total stage flow within 0.0005 cfs. The riser level is then
-                                // recorded in both QSum[K] and Q[0, K].
+                                // recorded in both RiserWSPerStep[K] and Q[0, K].
                                 if (Math.Abs(StructureFlow - QSumControls[K]) < 0.0005)
                                 {
-                                    QSum[K] = tempRiserWS;
+                                    RiserWSPerStep[K] = tempRiserWS;
                                     G = 0.00001;
                                     Q[0, K] = tempRiserWS;
                                     Console.WriteLine("Pond WS = " + Haw.ToString("N2") + ", RiserWS = " + tempRiserWS.ToString("N5") + ", Orifice Flow = " + QSumControls[K].ToString("N2") + ", Culvert Flow = " + StructureFlow.ToString("N2") + ", LastGuessMax = " + LastGuessMin.ToString("N5") + ", LastGuessMin = " + LastGuessMax.ToString("N5"));
@@ -441,7 +441,7 @@ namespace StormQ2_Dev2
                                     // The trial level has reached the pond level, so the pond and
                                     // riser levels are the same. The culvert flow then replaces
                                     // the summed stage flow as the reported control flow.
-                                    QSum[K] = tempRiserWS;
+                                    RiserWSPerStep[K] = tempRiserWS;
                                     G = 0.00001;
                                     QSumControls[K] = StructureFlow;
                                     Q[0, K] = tempRiserWS;
@@ -469,7 +469,7 @@ namespace StormQ2_Dev2
                                         // The bracket has shrunk below 1e-8 ft without the flows
                                         // matching. The last midpoint is accepted, and the culvert
                                         // flow is reported as the control flow.
-                                        QSum[K] = tempRiserWS;
+                                        RiserWSPerStep[K] = tempRiserWS;
                                         G = 0.00001;
                                         QSumControls[K] = StructureFlow;
                                         Q[0, K] = tempRiserWS;
