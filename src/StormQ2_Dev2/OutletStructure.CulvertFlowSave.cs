@@ -713,7 +713,7 @@ namespace StormQ2_Dev2
             }
             else
             {
-                double Z = 0.0, ChezyC = 0.0;
+                double Z = 0.0, HydraulicRadius = 0.0;
                 for (var i = 1; i < PipeDepthAreaPerimeter.Rows.Count; i++)
                 {
                     if ((QSumControls[Iteration] > Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i - 1][1])) && (QSumControls[Iteration] <= Convert.ToDouble(PipeDepthAreaPerimeter.Rows[i][1])))
@@ -726,15 +726,15 @@ namespace StormQ2_Dev2
 
                 if (Z > 0.0)
                 {
-                    ChezyC = Z / OutfallPipePerimeter;
+                    HydraulicRadius = Z / OutfallPipePerimeter;
                 }
                 else
                 {
-                    ChezyC = 0.0001;
+                    HydraulicRadius = 0.0001;
                 }
                 // The denominator is 1 plus Hy plus a term that grows with OutletPipeLength and
                 // PipeN². A longer or rougher pipe therefore gives a smaller Qw.
-                var A3 = 1 + Hy + Rwall * OutletPipeLength * Math.Pow(PipeN, 2) / Math.Pow(ChezyC, 1.33);
+                var A3 = 1 + Hy + Rwall * OutletPipeLength * Math.Pow(PipeN, 2) / Math.Pow(HydraulicRadius, 1.33);
                 Qw = Math.Pow(((RiserWS) - DownstreamInvert + OutletPipeLength * S0 - Qe) * 2 * g /
                                A3, 0.50) * Z;
             }
