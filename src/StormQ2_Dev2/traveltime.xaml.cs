@@ -746,14 +746,11 @@ namespace StormQ2_Dev2
             string urlNOAADepth = "http://hdsc.nws.noaa.gov/cgi-bin/hdsc/new/fe_text_mean.csv?lat=" + latitudeIn + "&lon=" + LongitudeIn + "&type=pf&data=depth&units=english&series=pds";
             string urlNOAAIntensity = "http://hdsc.nws.noaa.gov/cgi-bin/hdsc/new/fe_text_mean.csv?lat=" + latitudeIn + "&lon=" + LongitudeIn + "&type=pf&data=intensity&units=english&series=pds";
             string nadata = GetCSV(urlNOAADepth);
-            if (nadata != null)
+            // The intensity table is fetched only when the depth table came back. If either
+            // fetch fails, the site is reported as unreachable below.
+            string nadataIntensity = nadata != null ? GetCSV(urlNOAAIntensity) : null;
+            if (nadataIntensity != null)
             {
-                string nadataIntensity = GetCSV(urlNOAAIntensity);
-                if (nadataIntensity == null)
-                {
-                    MessageBox.Show("The NOAA Precipitation Frequency Data Server (PFDS) site could not be contacted. This computer may not be able to access the internet, or the NOAA site may temporarily be down.", "NOAA Site Unreachable", MessageBoxButton.OK, MessageBoxImage.Stop);
-                    return;
-                }
                 string[] aridfdata = nadata.Split(new string[] { "PRECIPITATION FREQUENCY ESTIMATES" }, StringSplitOptions.None);
                 // Text before the marker that starts with "result" is treated as a location
                 // outside the study area. This check returns before the tables are cleared, so the
