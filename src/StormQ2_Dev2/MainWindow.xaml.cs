@@ -819,7 +819,7 @@ namespace StormQ2_Dev2
                     string content = null;
                     try
                     {
-                        string url = "http://velbero.example/Version.txt";
+                        string url = "https://velbero.example/Version.txt";
                         TimedWebClient client = new TimedWebClient();
                         client.Timeout = 2000;
                         content = client.DownloadString(url);
@@ -841,9 +841,11 @@ namespace StormQ2_Dev2
                             MessageBoxResult m = System.Windows.MessageBox.Show("A free update (" + remoteNumber.ToString() + ") is available for Storm QC. We encourage " +
                            "users to update to the newest version for new features and other improvements to the software." + Environment.NewLine + Environment.NewLine + "Do you want to download it now?", "Storm QC Update...",
                            MessageBoxButton.YesNo, MessageBoxImage.Information);
-                            if (m == MessageBoxResult.Yes)
+                            // Only a web address over HTTPS is opened, never a program or command.
+                            Uri downloadUri;
+                            if (m == MessageBoxResult.Yes && Uri.TryCreate(downloadLink, UriKind.Absolute, out downloadUri) && downloadUri.Scheme == Uri.UriSchemeHttps)
                             {
-                                Process.Start(downloadLink);
+                                Process.Start(downloadUri.AbsoluteUri);
                             }
                         }
                     }
