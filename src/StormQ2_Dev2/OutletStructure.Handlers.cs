@@ -512,7 +512,7 @@ namespace StormQ2_Dev2
                 // elevation is first filled with the minimum elevation.
                 if (SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].ApplyGlobalSettings)
                 {
-                    if (rr.StartingElevation == null || rr.StartingElevation == "")
+                    if (SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].StartingElevation == null || SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].StartingElevation == "")
                     {
                         SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].StartingElevation = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].MinimumElevation;
                         rr.StartingElevation = SQ2.UserProject.ListofOutletStructures[lbOutletStructures.SelectedIndex].MinimumElevation;
