@@ -35,6 +35,12 @@ namespace StormQ2_Dev2
                     }
 
                     Qin = (Qhigh + Qlow) / 2.0;
+                    // The search stops once the upper bound falls below 0.005 cfs, where even a
+                    // near-zero flow needs more head than the riser stage gives.
+                    if (Qhigh < 0.005)
+                    {
+                        return Qin;
+                    }
                     // Below 0.01 cfs the start depth is fixed at 0.01 ft, and CriticalDepth is not
                     // called.
                     if (Qin > 0.01)
