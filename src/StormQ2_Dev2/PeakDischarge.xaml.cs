@@ -1461,13 +1461,14 @@ namespace StormQ2_Dev2
                     break;
             }
 
-            // All five inputs are converted whatever the region, including those the region's
-            // equation ignores.
+            // All five inputs are read whatever the region. The drainage area is validated for
+            // every region. Another input that the region's equation ignores was not validated,
+            // and empty or unreadable text reads as 0.
             DArea = Convert.ToDouble(PennsylvaniaRegression.DrainageArea);
-            MeanElevation = Convert.ToDouble(PennsylvaniaRegression.MeanElevation);
-            CarbPer = Convert.ToDouble(PennsylvaniaRegression.CarbonatePercent);
-            Urban = Convert.ToDouble(PennsylvaniaRegression.UrbanPercentage);
-            StorPer = Convert.ToDouble(PennsylvaniaRegression.StoragePercent);
+            Double.TryParse(PennsylvaniaRegression.MeanElevation, out MeanElevation);
+            Double.TryParse(PennsylvaniaRegression.CarbonatePercent, out CarbPer);
+            Double.TryParse(PennsylvaniaRegression.UrbanPercentage, out Urban);
+            Double.TryParse(PennsylvaniaRegression.StoragePercent, out StorPer);
 
             Region = PennsylvaniaRegression.PhysiographicRegion;
             switch (Region)
@@ -1741,12 +1742,12 @@ namespace StormQ2_Dev2
 
                     for (i = 0; i < currentRationalPeak.RationalOutputTable.Rows.Count; i++)
                     {
-                        Cf = Convert.ToDouble(currentRationalPeak.RationalOutputTable.Rows[i][1]);
                         if (IsValid(currentRationalPeak.RationalOutputTable.Rows[i][1], 0, 1.500001) &&
                             IsValid(currentRationalPeak.RationalOutputTable.Rows[i][2], 0) &&
                             IsValid(currentRationalPeak.RationalOutputTable.Rows[i][3], 0) &&
                             IsValid(currentRationalPeak.RationalOutputTable.Rows[i][4], 0))
                         {
+                            Cf = Convert.ToDouble(currentRationalPeak.RationalOutputTable.Rows[i][1]);
                             D = Convert.ToDouble(currentRationalPeak.RationalOutputTable.Rows[i][2]);
                             E = Convert.ToDouble(currentRationalPeak.RationalOutputTable.Rows[i][3]);
                             I = Convert.ToDouble(currentRationalPeak.RationalOutputTable.Rows[i][4]);
