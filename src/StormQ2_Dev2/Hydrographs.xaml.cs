@@ -1139,10 +1139,12 @@ namespace StormQ2_Dev2
                                     Convert.ToDouble(SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].UserInputHydrographs.Rows[i][0]),
 
                                     Convert.ToDouble(SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].UserInputHydrographs.Rows[i][1])));
-                                if (i > 0)
+                                if (i > 0 && SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].UserInputHydrographs.Rows[i - 1][1] != DBNull.Value)
                                 {
                                     // Trapezoid volume with the step converted to seconds. Rows
-                                    // with a null time or flow are left off the plot.
+                                    // with a null time or flow are left off the plot, and a
+                                    // trapezoid whose earlier flow is null is left out of the
+                                    // volume.
                                     volume = volume + Convert.ToDouble(valueHydrographTimeStep.Text)*3600 * 0.5 * (Convert.ToDouble(SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].UserInputHydrographs.Rows[i - 1][1]) + Convert.ToDouble(SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].UserInputHydrographs.Rows[i][1]));
 
                                 }
@@ -1226,12 +1228,15 @@ namespace StormQ2_Dev2
 
         private void btnCopy_Button_Click(object sender, RoutedEventArgs e)
         {
-            // Needs a selected hydrograph. The copy is added at the end of the list and becomes
+            // With a hydrograph selected, the copy is added at the end of the list and becomes
             // the selection.
-            HydrographClass copy = SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Copy();
-            copy.Name += "-Copy";
-            SQ2.UserProject.ListofHydrographs.Add(copy);
-            listvHydrographs.SelectedItem = copy;
+            if (listvHydrographs.SelectedIndex > -1)
+            {
+                HydrographClass copy = SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].Copy();
+                copy.Name += "-Copy";
+                SQ2.UserProject.ListofHydrographs.Add(copy);
+                listvHydrographs.SelectedItem = copy;
+            }
         }
 
     }
