@@ -1706,7 +1706,7 @@ namespace StormQ2_Dev2
         void VolumeEstimation_Down_Button_Click(object sender, RoutedEventArgs e)
         {
             int currentIndex = listvVolumeEstimation.SelectedIndex;
-            if (currentIndex + 1 < SQ2.UserProject.ListofVolumeEstimations.Count)
+            if (currentIndex >= 0 && currentIndex + 1 < SQ2.UserProject.ListofVolumeEstimations.Count)
             {
                 VolumeEstimationClass selectedEstimation = SQ2.UserProject.ListofVolumeEstimations[currentIndex];
                 SQ2.UserProject.ListofVolumeEstimations.RemoveAt(currentIndex);
