@@ -208,10 +208,6 @@ namespace StormQ2_Dev2
             if (listvDitchDesigns.SelectedIndex < 0) { return; }
             DitchDesignClass ditchdesign = SQ2.UserProject.ListofDitchDesigns[listvDitchDesigns.SelectedIndex];
             ditchdesign.ComputeEntries();
-            // DitchEntry does not implement INotifyPropertyChanged, so the grid does not hear the
-            // new values; it is rebound to show them.
-            sfdgvInputData.ItemsSource = null;
-            sfdgvInputData.ItemsSource = ditchdesign.DitchEntries;
         }
 
         private void SfdgvInputData_QueryRowHeight(object sender, QueryRowHeightEventArgs e)

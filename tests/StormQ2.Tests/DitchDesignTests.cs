@@ -17,8 +17,13 @@ namespace StormQ2.Tests
                 new DitchDesignClass.DitchEntry { Area90 = 0, Area50 = 0, Area30 = 1, Intensity2 = 4, Intensity10 = 6 }
             };
 
+            // The grid hears the computed columns through INotifyPropertyChanged.
+            var notified = new System.Collections.Generic.List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)(object)ditchdesign.DitchEntries[1]).PropertyChanged += (s, e) => notified.Add(e.PropertyName);
+
             ditchdesign.ComputeEntries();
 
+            Assert.Contains("TotalCAacc", notified);
             DitchDesignClass.DitchEntry first = ditchdesign.DitchEntries[0], second = ditchdesign.DitchEntries[1];
             Assert.Equal(1.9, first.TotalCAacc, 9);
             Assert.Equal(2.2, second.TotalCAacc, 9);

@@ -69,7 +69,7 @@ namespace StormQ2_Dev2.Model
         /// columns such as CA90 or TotalCAacc are set by ComputeEntries.
         /// </summary>
         [Serializable()]
-        public class DitchEntry
+        public class DitchEntry : System.ComponentModel.INotifyPropertyChanged
         {
             private string stationone;
             private string stationtwo;
