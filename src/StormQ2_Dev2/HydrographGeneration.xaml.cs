@@ -168,16 +168,17 @@ namespace StormQ2_Dev2
             int MeasuredHydroIndex = 0;
             int BaseFlowHydroIndex = 0;
 
-            // Finds the measured and base-flow selections by name in the hydrograph list. With no
-            // match the index stays 0; with duplicate names the last one wins.
-            for (int i = 0; i < SQ2.UserProject.ListofHydrographs.Count; i++)
+            // Finds the measured and base-flow selections by name in the global hydrograph list
+            // that both combos show. With no match the index stays 0; with duplicate names the
+            // last one wins.
+            for (int i = 0; i < SQ2.UserProject.ListofGlobalHydrographs.Count; i++)
             {
-                if (SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].MeasuredHydrograph == SQ2.UserProject.ListofHydrographs[i].Name)
+                if (SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].MeasuredHydrograph == SQ2.UserProject.ListofGlobalHydrographs[i].HydrographName)
                 {
                     MeasuredHydroIndex = i;
                 }
 
-                if (SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].BaseFlowHydrograph == SQ2.UserProject.ListofHydrographs[i].Name)
+                if (SQ2.UserProject.ListofHydrographs[listvHydrographs.SelectedIndex].BaseFlowHydrograph == SQ2.UserProject.ListofGlobalHydrographs[i].HydrographName)
                 {
                     BaseFlowHydroIndex = i;
                 }
@@ -188,9 +189,9 @@ namespace StormQ2_Dev2
             double storageDuration;
             double storageStartTime;
 
-            environmentalTimestep = Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[1][0]) - Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[0][0]);
+            environmentalTimestep = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[1][0]) - Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[0][0]);
 
-            storageTimestep = Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[1][0]) - Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[0][0]);
+            storageTimestep = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[1][0]) - Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[0][0]);
 
             // Resamples at the finer of the two record steps. Each step comes from the first two
             // rows, so each record needs at least two rows.
@@ -203,22 +204,22 @@ namespace StormQ2_Dev2
             storageStartTime = 0;
             storageDuration = 0;
 
-            if (Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[0][0]) < Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[0][0]))
+            if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[0][0]) < Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[0][0]))
             {
-                storageStartTime = Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[0][0]);
+                storageStartTime = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[0][0]);
             }
             else
             {
-                storageStartTime = Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[0][0]);
+                storageStartTime = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[0][0]);
             }
 
-            if (Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows.Count - 1][0]) > Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows.Count - 1][0]))
+            if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows.Count - 1][0]) > Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows.Count - 1][0]))
             {
-                storageDuration = Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows.Count - 1][0]);
+                storageDuration = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows.Count - 1][0]);
             }
             else
             {
-                storageDuration = Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows.Count - 1][0]);
+                storageDuration = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows.Count - 1][0]);
             }
 
             DataTable WorkTable = new DataTable();
@@ -252,27 +253,27 @@ namespace StormQ2_Dev2
 
                 // An exact time hit takes the recorded value, and a time strictly between two
                 // records is interpolated. Sample times outside the record leave the value at 0.
-                for (int j = 0; j < SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows.Count - 1; j++)
+                for (int j = 0; j < SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows.Count - 1; j++)
                 {
-                    if (Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[j][0]) < Convert.ToDouble(i) * storageTimestep && Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[j + 1][0]) > Convert.ToDouble(i) * storageTimestep)
+                    if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[j][0]) < Convert.ToDouble(i) * storageTimestep && Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[j + 1][0]) > Convert.ToDouble(i) * storageTimestep)
                     {
-                        measured = linear(Convert.ToDouble(i) * storageTimestep, Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[j][0]), Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[j + 1][0]), Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[j][1]), Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[j + 1][1]));
+                        measured = linear(Convert.ToDouble(i) * storageTimestep, Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[j][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[j + 1][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[j][1]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[j + 1][1]));
                     }
-                    if (Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[j][0]) == Convert.ToDouble(i) * storageTimestep)
+                    if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[j][0]) == Convert.ToDouble(i) * storageTimestep)
                     {
-                        measured = Convert.ToDouble(SQ2.UserProject.ListofHydrographs[MeasuredHydroIndex].FinalHydrograph.Rows[j][1]);
+                        measured = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[MeasuredHydroIndex].Ordinates.Rows[j][1]);
                     }
                 }
 
-                for (int j = 0; j < SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows.Count - 1; j++)
+                for (int j = 0; j < SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows.Count - 1; j++)
                 {
-                    if (Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[j][0]) < Convert.ToDouble(i) * storageTimestep && Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[j + 1][0]) > Convert.ToDouble(i) * storageTimestep)
+                    if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[j][0]) < Convert.ToDouble(i) * storageTimestep && Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[j + 1][0]) > Convert.ToDouble(i) * storageTimestep)
                     {
-                        baseflow = linear(Convert.ToDouble(i) * storageTimestep, Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[j][0]), Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[j + 1][0]), Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[j][1]), Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[j + 1][1]));
+                        baseflow = linear(Convert.ToDouble(i) * storageTimestep, Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[j][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[j + 1][0]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[j][1]), Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[j + 1][1]));
                     }
-                    if (Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[j][0]) == Convert.ToDouble(i) * storageTimestep)
+                    if (Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[j][0]) == Convert.ToDouble(i) * storageTimestep)
                     {
-                        baseflow = Convert.ToDouble(SQ2.UserProject.ListofHydrographs[BaseFlowHydroIndex].FinalHydrograph.Rows[j][1]);
+                        baseflow = Convert.ToDouble(SQ2.UserProject.ListofGlobalHydrographs[BaseFlowHydroIndex].Ordinates.Rows[j][1]);
                     }
                 }
 
